@@ -1,0 +1,4 @@
+namespace DortaRia {
+    public class ModbusRTUThreadService {
+    }
+}
