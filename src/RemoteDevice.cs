@@ -134,6 +134,13 @@ namespace DortaRia {
         }
 
         /// <summary>
+        /// Form for typed fields, so T is inferred from the field.
+        /// </summary>
+        protected Task<T> Read<T>(ITypedProcessor<T> fieldAccessor, Action postTransmitAction = null, Action<object, TransmissionChannel> postResponseAction = null) {
+            return Read<T>((F)fieldAccessor, postTransmitAction, postResponseAction);
+        }
+
+        /// <summary>
         /// Same retry and error rules as ReadBytes, but the response content is not returned.
         /// </summary>
         protected virtual async Task WriteBytes(F fieldAccessor, byte[] data, Action postTransmitAction = null, Action<object, TransmissionChannel> postResponseAction = null) {

@@ -47,7 +47,7 @@ namespace DortaRia
 					{
 						arr[i] = buffer[offset + i];
 					}
-					Console.WriteLine("    <<      SERIAL RECEIVED: " + Utilities.ByteArrayToString(arr, highlightHasOnes:true, highlightless: true));
+					Console.WriteLine("    <<      SERIAL RECEIVED: " + Utilities.ByteArrayToString(arr));
 				}
 				return amt;
 				
@@ -73,7 +73,7 @@ namespace DortaRia
 				
 				var buffer = new byte[Port.BytesToRead];
 				numCleared += Port.Read(buffer, 0, buffer.Length);
-				Console.WriteLine("    --      SERIAL CLEARED : " + Utilities.ByteArrayToString(buffer, highlightHasOnes: true, highlightless: true));
+				Console.WriteLine("    --      SERIAL CLEARED : " + Utilities.ByteArrayToString(buffer));
 			}
 			return numCleared;
 		}
@@ -87,7 +87,7 @@ namespace DortaRia
 			if (count < 1)
 			{
 				count = buffer.Length;
-				Console.WriteLine("    >>      SERIAL SENT: " + Utilities.ByteArrayToString(buffer, highlightHasOnes: true, highlightless: true));
+				Console.WriteLine("    >>      SERIAL SENT: " + Utilities.ByteArrayToString(buffer));
 			}
 			else
 			{
@@ -98,7 +98,7 @@ namespace DortaRia
 					arr[i] = buffer[offset + i];
 				}
 
-				Console.WriteLine("    >>      SERIAL SENT: " + Utilities.ByteArrayToString(arr, highlightHasOnes: true, highlightless: true));
+				Console.WriteLine("    >>      SERIAL SENT: " + Utilities.ByteArrayToString(arr));
 			}
 
 			try

@@ -99,6 +99,13 @@ namespace DortaRia {
         }
 
         /// <summary>
+        /// Form for typed fields, so T is inferred from the field.
+        /// </summary>
+        protected Task<T> ReadOrCached<T>(ITypedProcessor<T> fieldAccessor, uint? cacheMs = null) {
+            return ReadOrCached<T>((F)fieldAccessor, cacheMs);
+        }
+
+        /// <summary>
         /// Milliseconds since the field was cached, or null if it never was.
         /// </summary>
         protected long? SinceCached(F fieldAccessor) {

@@ -9,7 +9,7 @@ using Ardalis.SmartEnum;
 
 using log4net;
 
-using Exceptions;
+using static DortaRia.Exceptions;
 using static DortaRia.DNP3;
 using static DortaRia.Series5000;
 
@@ -250,7 +250,7 @@ namespace DortaRia
         {
             try
             {
-                await Write(FieldPressureUnitsWrite, (UInt16)pressureUnit);
+                await Write(FieldPressureUnitsWrite, (Int16)pressureUnit);
             }
             catch (Exception e)
             {
@@ -525,7 +525,7 @@ namespace DortaRia
 
         public void AddListener_DeviceTime(Action<object, DeviceDateTime> action, bool bFireWithLastCached = true)
         {
-            AddTypedListener(F_DeviceClock, (o, i) =>
+            AddTypedListener<long>(F_DeviceClock, (o, i) =>
             {
                 try
                 {
@@ -764,7 +764,7 @@ namespace DortaRia
 
         public void AddListener_Dnp3Parameters(Action<object, DeviceParameters> callback)
         {
-            AddTypedListener(F_ApplyDnp3Addressing, async (o, i) =>
+            AddTypedListener<UInt16>(F_ApplyDnp3Addressing, async (o, i) =>
             {
                 try
                 {

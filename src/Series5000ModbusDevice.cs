@@ -551,7 +551,7 @@ namespace DortaRia
             {
                 try
                 {
-                    await Write(F_ModbusAddress, parameters.Address);
+                    await Write(F_ModbusAddress, (UInt16)parameters.Address);
                     // The protocol's address is switched only after the write succeeds, so later
                     // requests go to the new address. If the write throws, the protocol keeps the
                     // old address and the error is swallowed.
@@ -575,7 +575,7 @@ namespace DortaRia
                     DeviceParameters dpRef = new DeviceParameters((byte)intform);
                     callback.Invoke(sender, dpRef);
                 },
-                useLastCachedValue: false);
+                bFireWithLastCached: false);
         }
 
         /* Switch to another protocol */

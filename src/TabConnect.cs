@@ -616,7 +616,7 @@ namespace DortaRia
                 {
                     channel.TryOpen();
 
-                    DNP3.DeviceParameters dnp3Parameters = ((DNP3.SingleDeviceMessageProtocol)protocol).GetParameters();
+                    DNP3.DeviceParameters dnp3Parameters = ((DNP3.SingleDeviceMessageProtocol)(object)protocol).GetParameters();
                     Series5000Dnp3Device dev = Series5000Dnp3Device.GetInstance(channel, 
                         dnp3Parameters.SourceAddress, dnp3Parameters.DestinationAddress);
                     // The DNP3 device keeps 1 retry after the probe, and the Modbus device keeps
@@ -638,7 +638,7 @@ namespace DortaRia
                 {
                     channel.TryOpen();
 
-                    ModbusRTU.DeviceParameters modbusParameters = ((ModbusRTU.SingleDeviceMessageProtocol)protocol).GetParameters();
+                    ModbusRTU.DeviceParameters modbusParameters = ((ModbusRTU.SingleDeviceMessageProtocol)(object)protocol).GetParameters();
                     Series5000ModbusDevice dev = Series5000ModbusDevice.GetInstance(channel, modbusParameters.Address);
                     dev.SetMaxRetries(0);
                     await dev.GetStatus();

@@ -1,12 +1,10 @@
-using ModbusRTU;
-using Series5000;
+using static DortaRia.Series5000;
 using System;
 using System.Drawing;
 using System.IO;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 
-using DNP3;
 
 namespace DortaRia
 {
@@ -142,7 +140,7 @@ namespace DortaRia
             // other than the current one are dropped.
             if (sender != _currentDevice) return;
 
-            InternalSensorTemperatureTextBox.Text = "" + Series5000.Utilities.TemperatureToDouble(pcbTemperature);
+            InternalSensorTemperatureTextBox.Text = "" + Series5000.TemperatureToDouble(pcbTemperature);
         }
 
         private void OnStatusUpdated(object sender, Series5000.Status status)

@@ -1,11 +1,10 @@
-using DortaRia.Utilities;
+using static DortaRia.Utilities;
 using System;
 using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
-using Series5000;
-using Utilities;
+using static DortaRia.Series5000;
 using Ardalis.SmartEnum;
 using log4net;
 
@@ -297,7 +296,7 @@ namespace DortaRia
             if (sender != _currentDevice) return;
 
             LiquidTemperatureTextBox.Text =
-                string.Empty + Series5000.Utilities.TemperatureToDouble(oilTemperature);
+                string.Empty + Series5000.TemperatureToDouble(oilTemperature);
         }
 
         private void OnMoisturePercentUpdated(object sender, float moisturePercent)

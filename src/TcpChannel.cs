@@ -45,7 +45,7 @@ namespace DortaRia
                 count = buffer.Length - offset;
             }
             _tcpClient.GetStream().Write(buffer, offset, count);
-			_log.Info($"    >>      TCP SENT: " + Utilities.ByteArrayToString(buffer, highlightHasOnes: true, highlightless: true));
+			_log.Info($"    >>      TCP SENT: " + Utilities.ByteArrayToString(buffer));
 			return Task.FromResult(0);
         }
 

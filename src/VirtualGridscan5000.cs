@@ -138,10 +138,13 @@ namespace DortaRia
             this.ReadHoldingHandlers.Add(Series5000ModbusDevice.F_Owner.Address, RH_Owner);
             this.ReadHoldingHandlers.Add(Series5000ModbusDevice.F_Transformer.Address, RH_Transformer);
             this.ReadHoldingHandlers.Add(Series5000ModbusDevice.F_Substation.Address, RH_Substation);
+            this.ReadHoldingHandlers.Add(Series5000ModbusDevice.F_SwitchProtocol_Dnp3.Address, RH_EnableDnp3);
         }
 
         private void InitWriteHoldingHandlers()
         {
+            this.WriteHoldingHandlers.Add(Series5000ModbusDevice.F_SwitchProtocol_Dnp3.Address, WH_EnableDnp3);
+            this.WriteHoldingHandlers.Add(Series5000ModbusDevice.F_DeviceTime.Address, WH_SystemTime);
         }
 
 

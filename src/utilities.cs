@@ -490,7 +490,7 @@ namespace DortaRia
         /// Produces two CSV cells, date and time, because of the comma. For example, 2024-03-05
         /// 07:08:09.045 becomes "2024-03-05,07:08:09.045".
         /// </summary>
-        public static string DateToLongCsvFormat(DateTime dt) => $"{dt.Year}-{PadTwo(dt.Month, '0')}-{PadTwo(dt.Day, '0')},{PadTwo(dt.Hour, '0')}:{PadTwo(dt.Minute, '0')}:{PadTwo(dt.Second, '0')}.{PadThree(dt.Millisecond, '0')}";
+        public static string DateToLongCsvFormat(this DateTime dt) => $"{dt.Year}-{PadTwo(dt.Month, '0')}-{PadTwo(dt.Day, '0')},{PadTwo(dt.Hour, '0')}:{PadTwo(dt.Minute, '0')}:{PadTwo(dt.Second, '0')}.{PadThree(dt.Millisecond, '0')}";
 
 
 
