@@ -131,13 +131,14 @@ namespace DortaRia
                 }
                 Gen5PlusPanel.Visible = false;
                 EnableLiveCaptureButton.Enabled = false;
+                HydrogenPpmTextBox.Text = string.Empty;
                 LiquidTemperatureTextBox.Text = string.Empty;
                 StatusTextBox.Text = string.Empty;
 
+                _currentDevice = null;
+
                 StopHeartbeat();
                 StopLiveLog();
-
-                _currentDevice = null;
             }
         }
 

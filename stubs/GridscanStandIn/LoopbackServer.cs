@@ -30,7 +30,6 @@ namespace GridscanStandIn
         public void Start()
         {
             var l = new TcpListener(IPAddress.Loopback, port);
-            l.Server.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, true);
             l.Start();
             listener = l;
             new Thread(() => AcceptClients(l)) { IsBackground = true }.Start();
