@@ -11,13 +11,6 @@ namespace DortaRia.Tests
     {
         static byte[] Hex(string hex) => hex.Split(' ').Select(h => Convert.ToByte(h, 16)).ToArray();
 
-        class FixedReply : VirtualDevice
-        {
-            private readonly byte[] _reply;
-            public FixedReply(byte[] reply) { _reply = reply; }
-            public override byte[] Respond(byte[] request, int offset, int length) => _reply;
-        }
-
         /// <summary>
         /// The outstation (4) answers the master (3): transport, application control, RESPONSE,
         /// IIN1, IIN2, then the objects.

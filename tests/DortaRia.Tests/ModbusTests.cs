@@ -28,6 +28,16 @@ namespace DortaRia.Tests
         }
     }
 
+    /// <summary>
+    /// Answers every request with the same reply.
+    /// </summary>
+    class FixedReply : VirtualDevice
+    {
+        private readonly byte[] _reply;
+        public FixedReply(byte[] reply) { _reply = reply; }
+        public override byte[] Respond(byte[] request, int offset, int length) => _reply;
+    }
+
     public class ModbusTests
     {
         static Series5000ModbusDevice Demo(VirtualDevice device = null)
@@ -112,13 +122,6 @@ namespace DortaRia.Tests
             var replay = new VirtualChannel(new FixedReply(frame));
             await replay.Write(new byte[] { 0 });
             await Assert.ThrowsAsync<TimeoutException>(() => badCrc.ListenResponse(replay, 200));
-        }
-
-        class FixedReply : VirtualDevice
-        {
-            private readonly byte[] _reply;
-            public FixedReply(byte[] reply) { _reply = reply; }
-            public override byte[] Respond(byte[] request, int offset, int length) => _reply;
         }
 
         [Fact]
