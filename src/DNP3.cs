@@ -142,11 +142,7 @@ namespace DortaRia
 
             public byte StrLength { get; private set; }
 
-            public override string Process(byte[] data, int offset = 0)
-            {
-                int end = Array.IndexOf(data, (byte)0, offset);
-                return Encoding.ASCII.GetString(data, offset, (end < 0 ? data.Length : end) - offset);
-            }
+            public override string Process(byte[] data, int offset = 0) => ModbusRTU.RegisterBytesToString(data, offset);
 
             public override byte[] ProcessToBytes(string data) => Encoding.ASCII.GetBytes(data.Length > StrLength ? data.Substring(0, StrLength) : data);
         }
@@ -418,9 +414,9 @@ namespace DortaRia
             return (UInt16)~crc;
         }
 
-        public static byte[] UInt16ToLoHiBytes(UInt16 value) => new byte[] { (byte)value, (byte)(value >> 8) };
+        public static byte[] UInt16ToLoHiBytes(UInt16 value) => ModbusRTU.UInt16ToLoHiBytes(value);
 
-        public static byte[] UInt16ToHiLoBytes(UInt16 value) => new byte[] { (byte)(value >> 8), (byte)value };
+        public static byte[] UInt16ToHiLoBytes(UInt16 value) => ModbusRTU.UInt16ToHiLoBytes(value);
 
         /// <summary>
         /// 05 64, LEN, CONTROL, DEST, SRC, header CRC, then the user data in blocks of at most 16
