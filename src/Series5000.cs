@@ -504,9 +504,9 @@ namespace DortaRia
 
         public static double H2PpmToDouble(UInt32 h2Ppm)
         {
-            // The division happens on integers, and then the subtraction happens in uint
-            // arithmetic before the result becomes a double.
-            return h2Ppm / 20000000 - 20000000;
+            // Computed in double, as TemperatureToDouble does, so the division keeps its fraction
+            // and the subtraction cannot wrap.
+            return ((double)h2Ppm / 20000000) - 20000000;
         }
         #endregion
 

@@ -255,6 +255,7 @@ namespace DortaRia
             catch (Exception e)
             {
                 _log.Error("SetPressureUnit", e);
+                throw;
             }
         }
 
@@ -340,12 +341,8 @@ namespace DortaRia
             catch (Exception e)           // Raw data value is invalid
             {
                 _log.Error($"{MethodInfo.GetCurrentMethod().Name}Invalid bytes given to error status via listener", e);
-                
+                throw;
             }
-
-            // Reached only after a failed read or a failed decode, which returns null to the
-            // caller instead of throwing.
-            return default;
 
         }
 
@@ -424,7 +421,7 @@ namespace DortaRia
             {
                 await Write<string>(F_Owner, owner);
             }
-            catch (Exception) { }
+            catch (Exception) { throw; }
         }
 
         public void AddListener_OwnerName(Action<object, string> action, bool useLastCachedValue = true)
@@ -443,7 +440,7 @@ namespace DortaRia
             {
                 await Write<string>(F_Substation, substation);
             }
-            catch (Exception) { }
+            catch (Exception) { throw; }
         }
 
         public void AddListener_SubstationName(Action<object, string> action, bool useLastCachedValue = true)
@@ -462,7 +459,7 @@ namespace DortaRia
             {
                 await Write<string>(F_Transformer, transformer);
             }
-            catch (Exception) { }
+            catch (Exception) { throw; }
         }
 
         public void AddListener_TransformerName(Action<object, string> action, bool useLastCachedValue = true)
@@ -519,7 +516,7 @@ namespace DortaRia
             }
             catch (Exception)
             {
-                
+                throw;
             }
         }
 
@@ -558,7 +555,7 @@ namespace DortaRia
             {
                 await Write(F_OperatingMode, (UInt16)operatingMode);
             }
-            catch (Exception) { }
+            catch (Exception) { throw; }
         }
 
         public async Task<OilTypeSelection> GetSelectedOilType(uint? cacheMs = null)
@@ -583,6 +580,7 @@ namespace DortaRia
             catch (Exception e)
             {
                 _log.Error(MethodBase.GetCurrentMethod().Name, e);
+                throw;
             }
         }
         public async Task<EParityStopBits> GetParityStopBits(uint? cacheMs = null)
@@ -625,7 +623,7 @@ namespace DortaRia
             {
                 await Write(F_CustomOilOperation, (UInt16)operationState);
             }
-            catch (Exception) { }
+            catch (Exception) { throw; }
         }
 
         public async Task<string> GetCustomOilName(uint? cacheMs = null)
@@ -654,9 +652,8 @@ namespace DortaRia
                 if (await GetCustomOilOperationState(cacheMs) != OilTypeOperation.Null)
                 {
                     int tries = 0;
-                    // Allows at most two abort attempts. The tries >= 2 branch inside can never be
-                    // reached, so the loop simply ends after two failed attempts and OpenEdit is
-                    // tried anyway.
+                    // Allows at most two abort attempts. If the edit channel is still open after
+                    // the second, RequestFailureException is thrown and OpenEdit is not tried.
                     while (tries < 2)
                     {
                         // For the purposes of making sure a device can be operated properly on, close any potentially opened edit
@@ -671,7 +668,7 @@ namespace DortaRia
                         {
                             break;
                         }
-                        else if (tries >= 2)
+                        else if (tries >= 1)
                         {
                             throw new RequestFailureException();
                         }
@@ -693,7 +690,7 @@ namespace DortaRia
                     await Write(F_OstwaldSlopeM, ostwaldSlopeM);
                     await Write(F_OstwaldOffsetB, ostwaldOffsetB);
                 }
-                catch (Exception) { opResult = OilTypeOperation.AbortEdit; }
+                catch (Exception) { opResult = OilTypeOperation.AbortEdit; throw; }
                 finally
                 {
                     // In finally, so the edit channel is always closed, either saved or aborted,
@@ -703,7 +700,7 @@ namespace DortaRia
 
                 return;
             }
-            catch (Exception) { }
+            catch (Exception) { throw; }
         }
         #endregion
         #region DNP3 Parameters
@@ -759,6 +756,7 @@ namespace DortaRia
             catch (Exception)
             {
                 Console.Error.WriteLine("Failed to apply new source and destination address");
+                throw;
             }
         }
 
@@ -896,7 +894,7 @@ namespace DortaRia
                             }
                         });
                     }
-                    catch (Exception) { }
+                    catch (Exception) { throw; }
                 }
             }
         }

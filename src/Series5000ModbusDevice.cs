@@ -196,9 +196,10 @@ namespace DortaRia
             }
             catch (Exception e)
             {
-                // Write failures are logged and not rethrown, so callers cannot tell whether the
-                // unit was changed.
+                // Write failures are logged and rethrown, so callers can tell the unit was not
+                // changed.
                 _log.Error($"{nameof(SetPressureUnit)}", e);
+                throw;
             }
         }
         public void AddListener_PressureUnit(Action<object, PressureUnit> action,
@@ -256,12 +257,13 @@ namespace DortaRia
         {
             try
             {
-                // Write errors are swallowed; the caller gets no indication of failure. The same
-                // holds for the other name, time, mode and oil setters below.
+                // Write errors reach the caller. The same holds for the other name, time, mode
+                // and oil setters below.
                 await Write(F_Owner, owner);
             }
             catch (Exception)
             {
+                throw;
             }
         }
         public void AddListener_OwnerName(Action<object, string> action, bool useLastCachedValue = true)
@@ -277,6 +279,7 @@ namespace DortaRia
             }
             catch (Exception)
             {
+                throw;
             }
         }
         public void AddListener_SubstationName(Action<object, string> action, bool useLastCachedValue = true)
@@ -292,6 +295,7 @@ namespace DortaRia
             }
             catch (Exception)
             {
+                throw;
             }
         }
         public void AddListener_TransformerName(Action<object, string> action, bool useLastCachedValue = true)
@@ -307,6 +311,7 @@ namespace DortaRia
             }
             catch (Exception)
             {
+                throw;
             }
         }
         public void AddListener_DeviceTime(Action<object, DeviceDateTime> action, bool useLastCachedValue = true)
@@ -329,6 +334,7 @@ namespace DortaRia
             }
             catch (Exception)
             {
+                throw;
             }
         }
         public async Task<OilTypeSelection> GetSelectedOilType(uint? cacheMs = null)
@@ -349,6 +355,7 @@ namespace DortaRia
             catch (Exception e)
             {
                 _log.Error(MethodBase.GetCurrentMethod().Name, e);
+                throw;
             }
         }
         public async Task<EParityStopBits> GetParityStopBits(uint? cacheMs = null)
@@ -384,6 +391,7 @@ namespace DortaRia
             }
             catch (Exception)
             {
+                throw;
             }
         }
 
@@ -402,8 +410,8 @@ namespace DortaRia
                 // A non-null state means an edit session is still open on the device; it is
                 // aborted first so the new session starts from Null. At most two AbortEdit writes
                 // are sent: if the state is still not Null after the second,
-                // RequestFailureException is thrown and, via the outer catch, the whole
-                // configuration is silently dropped.
+                // RequestFailureException is thrown and reaches the caller through the outer
+                // catch.
                 if (state != OilTypeOperation.Null)
                 {
                     int tries = 0;
@@ -435,17 +443,19 @@ namespace DortaRia
                 catch (Exception)
                 {
                     opResult = OilTypeOperation.AbortEdit;
+                    throw;
                 }
                 finally
                 {
                     // Runs in finally so the edit session is always closed, whether the writes
-                    // succeeded or not. SetCustomOilOperationState swallows its own errors, so a
-                    // failed close is not reported.
+                    // succeeded or not. A failed close is reported to the caller like any other
+                    // failed write.
                     await SetCustomOilOperationState(opResult);
                 }
             }
             catch (Exception)
             {
+                throw;
             }
         }
 
@@ -490,6 +500,7 @@ namespace DortaRia
                     catch (Exception e)
                     {
                         _log.Error(MethodBase.GetCurrentMethod().Name + $": Error setting baud rate.", e);
+                        throw;
                     }
                 }
             }
@@ -514,6 +525,7 @@ namespace DortaRia
                     }
                     catch (Exception)
                     {
+                        throw;
                     }
                 }
             }
@@ -554,12 +566,13 @@ namespace DortaRia
                     await Write(F_ModbusAddress, (UInt16)parameters.Address);
                     // The protocol's address is switched only after the write succeeds, so later
                     // requests go to the new address. If the write throws, the protocol keeps the
-                    // old address and the error is swallowed.
+                    // old address and the error reaches the caller.
                     if (MessageProtocol is ParameterizedMessageProtocol<DeviceParameters> pmpdp)
                         pmpdp.SetParameters(parameters);
                 }
                 catch (Exception)
                 {
+                    throw;
                 }
             }
         }

@@ -111,6 +111,26 @@ namespace DortaRia.Tests
         }
 
         [Fact]
+        public async Task FailedRequestsReachTheCaller()
+        {
+            var device = Device();
+            device.SetMaxRetries(-1);
+
+            await Assert.ThrowsAsync<TimeoutException>(() => device.SetOwnerName("Owner"));
+            await Assert.ThrowsAsync<TimeoutException>(() => device.SetSubstationName("Substation"));
+            await Assert.ThrowsAsync<TimeoutException>(() => device.SetTransformerName("Transformer"));
+            await Assert.ThrowsAsync<TimeoutException>(() => device.SetDeviceTime(new Series5000.DeviceDateTime(DateTime.UtcNow)));
+            await Assert.ThrowsAsync<TimeoutException>(() => device.SetOperatingMode(OperatingMode.Lab));
+            await Assert.ThrowsAsync<TimeoutException>(() => device.SetSelectedOilType(OilTypeSelection.SyntheticEster));
+            await Assert.ThrowsAsync<TimeoutException>(() => device.SetPressureUnit(PressureUnit.Bars));
+            await Assert.ThrowsAsync<TimeoutException>(() => device.SetCustomOilOperationState(OilTypeOperation.OpenEdit));
+            await Assert.ThrowsAsync<TimeoutException>(() => device.SetCustomOilConfiguration("Oil", 0.5f, 1f));
+            await Assert.ThrowsAsync<TimeoutException>(() => device.SetDnp3Parameters(new DeviceParameters(7, 3)));
+            await Assert.ThrowsAsync<TimeoutException>(() => device.SetSerialConnectionParameters(new SerialConnectionParameters(null, 9600, System.IO.Ports.Parity.None, System.IO.Ports.StopBits.One)));
+            await Assert.ThrowsAsync<TimeoutException>(() => device.GetErrorStatus());
+        }
+
+        [Fact]
         public async Task WrongDestinationGetsNoAnswer()
         {
             var channel = Channel();

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.IO.Ports;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
@@ -85,9 +86,30 @@ namespace DortaRia.Tests
         {
             var recorder = new RecordingGridscan();
 
-            await Demo(recorder).SetPressureUnit(PressureUnit.Bars);
+            // The simulated monitor has no pressure registers, so it refuses the write.
+            await Assert.ThrowsAsync<RequestFailureException>(() => Demo(recorder).SetPressureUnit(PressureUnit.Bars));
 
             Assert.Equal(Hex("01 06 00 99 00 02"), recorder.Requests.Single().Take(6));
+        }
+
+        [Fact]
+        public async Task FailedWritesReachTheCaller()
+        {
+            var device = Demo();
+            device.SetMaxRetries(-1);
+
+            await Assert.ThrowsAsync<TimeoutException>(() => device.SetOwnerName("Owner"));
+            await Assert.ThrowsAsync<TimeoutException>(() => device.SetSubstationName("Substation"));
+            await Assert.ThrowsAsync<TimeoutException>(() => device.SetTransformerName("Transformer"));
+            await Assert.ThrowsAsync<TimeoutException>(() => device.SetDeviceTime(new Series5000.DeviceDateTime(DateTime.Now)));
+            await Assert.ThrowsAsync<TimeoutException>(() => device.SetOperatingMode(OperatingMode.Lab));
+            await Assert.ThrowsAsync<TimeoutException>(() => device.SetSelectedOilType(OilTypeSelection.SyntheticEster));
+            await Assert.ThrowsAsync<TimeoutException>(() => device.SetPressureUnit(PressureUnit.Bars));
+            await Assert.ThrowsAsync<TimeoutException>(() => device.SetCustomOilOperationState(OilTypeOperation.OpenEdit));
+            await Assert.ThrowsAsync<TimeoutException>(() => device.SetCustomOilConfiguration("Oil", 0.5f, 1f));
+            await Assert.ThrowsAsync<TimeoutException>(() => device.SetModbusParameters(new DeviceParameters(5)));
+            await Assert.ThrowsAsync<TimeoutException>(() => device.SetSerialConnectionParameters(new SerialConnectionParameters(null, 19200, Parity.None, StopBits.One)));
+            await Assert.ThrowsAsync<TimeoutException>(() => device.SetSerialConnectionParameters(new SerialConnectionParameters(null, 1234, Parity.Even, StopBits.One)));
         }
 
         [Fact]
