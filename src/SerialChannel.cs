@@ -79,14 +79,14 @@ namespace DortaRia
 		}
 
 		/// <summary>
-		/// A count below 1 sends the whole buffer from index 0 and logs it that way, whatever
-		/// offset was passed.
+		/// A count below 1 sends the rest of the buffer from offset; the log then shows the whole
+		/// buffer.
 		/// </summary>
 		public override Task Write(byte[] buffer, int offset = 0, int count = 0)
 		{
 			if (count < 1)
 			{
-				count = buffer.Length;
+				count = buffer.Length - offset;
 				Console.WriteLine("    >>      SERIAL SENT: " + Utilities.ByteArrayToString(buffer));
 			}
 			else
@@ -108,7 +108,7 @@ namespace DortaRia
 			catch(Exception ex)
 			{
 				_log.Error(MethodBase.GetCurrentMethod().Name, ex);
-				Task.FromException(ex);
+				return Task.FromException(ex);
 			}
 
 			return Task.FromResult(0);

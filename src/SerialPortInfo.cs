@@ -96,7 +96,8 @@ namespace DortaRia
 
         public int GetHashCode(SerialPortInfo p)
         {
-            return (p.Name + p.Description).GetHashCode();
+            // Only the name, as in Equals, so equal ports share a hash code.
+            return (p.Name ?? string.Empty).GetHashCode();
         }
     }
 }

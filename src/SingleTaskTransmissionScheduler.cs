@@ -52,19 +52,28 @@ namespace DortaRia
         protected Queue<TaskCompletionSource<TransmissionOperation>> AccessRequests { get; private set; } = new Queue<TaskCompletionSource<TransmissionOperation>>();
         protected TransmissionOperation CurrentOperation { get; private set; }
 
+        /// <summary>
+        /// Callers may come from different threads, so the queue and the current operation are
+        /// only read and changed while holding this lock.
+        /// </summary>
+        private readonly object _lock = new object();
+
         public override Task<TransmissionOperation> GetTransmissionOperation()
         {
 
             var promise = new TaskCompletionSource<TransmissionOperation>();
-            if (CurrentOperation == null)
+            lock (_lock)
             {
-                // Granted immediately when the channel is idle; otherwise the task completes
-                // inside a later EndOperation.
-                promise.SetResult(NewOperation());
-            }
-            else
-            {
-                AccessRequests.Enqueue(promise);
+                if (CurrentOperation == null)
+                {
+                    // Granted immediately when the channel is idle; otherwise the task completes
+                    // inside a later EndOperation.
+                    promise.SetResult(NewOperation());
+                }
+                else
+                {
+                    AccessRequests.Enqueue(promise);
+                }
             }
 
 
@@ -73,15 +82,18 @@ namespace DortaRia
 
         public override void EndOperation(TransmissionOperation op)
         {
-            // Ending an operation that is not the current one, or ending one twice, does nothing.
-            if (op == CurrentOperation)
+            lock (_lock)
             {
-                CurrentOperation = null;
-                if (AccessRequests.Count > 0)
+                // Ending an operation that is not the current one, or ending one twice, does nothing.
+                if (op == CurrentOperation)
                 {
-                    // The next request is granted directly, so no other caller can take the
-                    // channel between the release and the grant.
-                    AccessRequests.Dequeue().SetResult(NewOperation());
+                    CurrentOperation = null;
+                    if (AccessRequests.Count > 0)
+                    {
+                        // The next request is granted directly, so no other caller can take the
+                        // channel between the release and the grant.
+                        AccessRequests.Dequeue().SetResult(NewOperation());
+                    }
                 }
             }
         }
@@ -94,11 +106,14 @@ namespace DortaRia
         public void Dispose()
         {
 
-            // Waiting requests fail with RequestCancelledException. The queue is not emptied and
-            // the current operation is left as it is.
-            foreach (var ar in AccessRequests)
+            // Waiting requests fail with RequestCancelledException and leave the queue, so a later
+            // EndOperation has none to grant. The current operation is left as it is.
+            lock (_lock)
             {
-                ar.SetException(new RequestCancelledException());
+                while (AccessRequests.Count > 0)
+                {
+                    AccessRequests.Dequeue().SetException(new RequestCancelledException());
+                }
             }
 
             // The channel is disposed only if it implements IDisposable; SerialChannel does,

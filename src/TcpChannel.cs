@@ -7,7 +7,8 @@ using log4net;
 namespace DortaRia
 {
     /// <summary>
-    /// Network channel over one TcpClient created with the object; Close does not disconnect it.
+    /// Network channel over a TcpClient that each TryOpen makes anew, so a failed or dropped
+    /// connection can be opened again; Close does not disconnect it.
     /// </summary>
     public class TcpChannel : ParameterizedTransmissionChannel<TcpConnectionParameters>
 	{
@@ -18,7 +19,7 @@ namespace DortaRia
         {
             ConnectionParameters = parameters;
         }
-        private readonly TcpClient _tcpClient = new TcpClient();
+        private TcpClient _tcpClient = new TcpClient();
 
         public override int Read(byte[] buffer, int offset, int count)
         {
@@ -55,6 +56,8 @@ namespace DortaRia
             if (_tcpClient.Connected) return false;
             try
             {
+                _tcpClient.Close();
+                _tcpClient = new TcpClient();
                 _tcpClient.Connect(ConnectionParameters.Address, ConnectionParameters.Port);
 			}
             catch(Exception ex)

@@ -65,7 +65,7 @@ namespace DortaRia
 		{
 			if (count < 1)
 			{
-				count = buffer.Length;
+				count = buffer.Length - offset;
 			}
 
 			try

@@ -24,7 +24,7 @@ namespace DortaRia.Tests
 
         public override byte[] Respond(byte[] request, int offset, int length)
         {
-            Requests.Add(request.Skip(offset).Take(length).ToArray());
+            Requests.Add(new ArraySegment<byte>(request, offset, length).ToArray());
             return _device.Respond(request, offset, length);
         }
     }
