@@ -78,8 +78,8 @@ namespace DortaRia
 		}
 
 		/// <summary>
-		/// async void: the caller does not wait, and an exception from the converters or the action
-		/// is not returned to it.
+		/// async void: the caller does not wait, so an exception from the converters or the action
+		/// is logged here rather than returned to it.
 		/// </summary>
 		protected async void DebouncedOnTextChanged()
 		{
@@ -101,9 +101,16 @@ namespace DortaRia
 					// new wait loop.
 					debounceTarget = 0;
 					// Converts the text at fire time, not at the time of the edit; a converter
-					// that throws ends the loop here.
-					var val = StringToValueOverride != null ? StringToValueOverride(this.Text) : StringToValue(this.Text);
-					DebounceOnTextChanged?.Invoke(val);
+					// that throws ends the loop here, and the action is not run.
+					try
+					{
+						var val = StringToValueOverride != null ? StringToValueOverride(this.Text) : StringToValue(this.Text);
+						DebounceOnTextChanged?.Invoke(val);
+					}
+					catch (Exception ex)
+					{
+						_log.Error(nameof(DebouncedOnTextChanged), ex);
+					}
 				}
 			}
 		}

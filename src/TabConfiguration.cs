@@ -168,6 +168,7 @@ namespace DortaRia
                 BaudRateLabel.Location = new Point(13, 58);
             }
 
+            TryStartHeartbeat();
         }
 
         public void OnDisconnected(IGridscanDevice device)
@@ -292,7 +293,9 @@ namespace DortaRia
             }
             catch (Exception ex)
             {
-                
+                // No rate is shown rather than one left from before.
+                _log.Error("Error reading baud rate.", ex);
+                BaudRateComboBox.SelectedIndex = -1;
             }
 
             try
@@ -471,7 +474,7 @@ namespace DortaRia
             }
             catch (Exception ex)
             {
-                
+                _log.Error("Error setting device time to system time.", ex);
             }
         }
 
@@ -592,7 +595,7 @@ namespace DortaRia
                 }
                 catch (Exception exception)
                 {
-
+                    _log.Error("Error setting custom oil configuration from configuration.", exception);
                 }
             }
 
@@ -600,7 +603,14 @@ namespace DortaRia
             // affect how the device is reached for the writes before them.
             if (bIgnoreConnectionParameters == false)
             {
-                await ApplyConnectionFromConfiguration(configuration);
+                try
+                {
+                    await ApplyConnectionFromConfiguration(configuration);
+                }
+                catch (Exception exception)
+                {
+                    _log.Error("Error setting connection parameters from configuration.", exception);
+                }
             }
         }
 
@@ -669,7 +679,14 @@ namespace DortaRia
             StartApplyAction();
 
             DeviceConfiguration currentConfiguration = GetCurrentConfiguration();
-            await ApplyConnectionFromConfiguration(currentConfiguration);
+            try
+            {
+                await ApplyConnectionFromConfiguration(currentConfiguration);
+            }
+            catch (Exception exception)
+            {
+                _log.Error("Error setting connection parameters.", exception);
+            }
 
             EndApplyAction();
         }

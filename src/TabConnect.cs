@@ -279,6 +279,12 @@ namespace DortaRia
             // again when it finishes.
             if (SerialRadioButton.Checked && !_isAttemptingConnection)
             {
+                // With no port in the list there is nothing to open, so the controls come back.
+                if (GetSelectedCOMPort() == null)
+                {
+                    EnableConnectionInterfaces();
+                    return;
+                }
                 channel = new SerialChannel(ConfigureCurrentSerialPort());
             }
             else if (TcpRadioButton.Checked && !_isAttemptingConnection)
@@ -483,7 +489,7 @@ namespace DortaRia
                     {
                         buffer = new byte[port.BytesToRead];
                         port.Read(buffer, 0, port.BytesToRead);
-                        _ = Task.Delay(5);
+                        Task.Delay(5).Wait();
                     }
 
                     var start = DateTimeOffset.Now.ToUnixTimeMilliseconds();

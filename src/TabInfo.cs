@@ -91,6 +91,8 @@ namespace DortaRia
             device.AddListener_ErrorStatus(OnErrorStatusUpdated, true);
 
             await FullRefreshFromDevice();
+
+            TryStartHeartbeat();
         }
 
         /// <summary>
@@ -354,21 +356,21 @@ namespace DortaRia
                 csvState.DeviceClock                   = csvClock.ToString();
 
                 var csvOilType = (await _currentDevice.GetSelectedOilType(0));
-                // Oil type, operating mode, owner, substation, transformer, baud rate and clock
-                // are stored as received, without ProcessCsvString.
+                // Oil type, operating mode, baud rate and clock are stored as received, without
+                // ProcessCsvString. The names are free text, so they go through it.
                 csvState.OilType                       = csvOilType.Text;
 
                 var csvOperatingMode = (await _currentDevice.GetOperatingMode(0));
                 csvState.OperatingMode                 = csvOperatingMode.Name;
 
                 var csvOwner        = (await _currentDevice.GetOwnerName(0));
-                csvState.Owner                         = csvOwner;
+                csvState.Owner                         = Utilities.ProcessCsvString(csvOwner);
 
                 var csvSubstation   = (await _currentDevice.GetSubstationName(0));
-                csvState.Substation                    = csvSubstation;
+                csvState.Substation                    = Utilities.ProcessCsvString(csvSubstation);
 
                 var csvTransformer  = (await _currentDevice.GetTransformerName(0));
-                csvState.Transformer                   = csvTransformer;
+                csvState.Transformer                   = Utilities.ProcessCsvString(csvTransformer);
 
                 var csvBaudRate     = (await _currentDevice.GetBaudRate(0));
                 csvState.BaudRate                      = csvBaudRate.Rate.ToString();

@@ -439,8 +439,9 @@ namespace DortaRia
                         EnableLiveCaptureButton.Enabled = false;
                         DisableLiveCaptureButton.Enabled = true;
                     }
-                    catch (Exception)
+                    catch (Exception ex)
                     {
+                        _log.Error("Error starting live log.", ex);
                         StopLiveLog();
                     }
                 }
