@@ -157,14 +157,13 @@ namespace DortaRia
 
 
         /// <summary>
-        /// Builds a Modbus exception reply. Function code 0x83 is 0x80 or-ed with the read-holding
-        /// code, whatever the request's function was. The CRC covers the first three bytes and is
-        /// stored low byte first.
+        /// Builds a Modbus exception reply. The function code is 0x80 or-ed with the request's
+        /// function. The CRC covers the first three bytes and is stored low byte first.
         /// </summary>
-        private void GenerateExceptionResponse(Exception e)
+        private void GenerateExceptionResponse(Exception e, byte function)
         {
             this.exceptionResponseBytes[0] = this.mAddress;
-            this.exceptionResponseBytes[1] = 0x80 | 0x03;
+            this.exceptionResponseBytes[1] = (byte)(0x80 | function);
 
             if (e is IllegalModbusFunctionException)
             {
@@ -225,29 +224,28 @@ namespace DortaRia
 
                 try
                 {
-                    // DispatchRequest returns null for a function it does not handle. The
-                    // NullReferenceException this causes ends up in the outer catch, which reports
-                    // it as exception code 0x04.
+                    // DispatchRequest throws IllegalModbusFunctionException for a function it does
+                    // not handle, which is reported as exception code 0x01.
                     Response response = this.DispatchRequest(request);
                     return response.ToByteArray();
                 }
                 catch (IllegalModbusFunctionException e)
                 {
-                    this.GenerateExceptionResponse(e);
+                    this.GenerateExceptionResponse(e, requestBytes[1]);
                 }
                 catch (IllegalModbusDataAddressException a)
                 {
-                    this.GenerateExceptionResponse(a);
+                    this.GenerateExceptionResponse(a, requestBytes[1]);
                 }
                 catch (IllegalModbusDataValueException v)
                 {
-                    this.GenerateExceptionResponse(v);
+                    this.GenerateExceptionResponse(v, requestBytes[1]);
                 }
             }
             catch (Exception e)
             {
-
-                this.GenerateExceptionResponse(e);
+                // A request too short to hold a function is answered as a read-holding one.
+                this.GenerateExceptionResponse(e, requestBytes.Length > 1 ? requestBytes[1] : (byte)0x03);
             }
 
             return this.exceptionResponseBytes;
@@ -269,7 +267,7 @@ namespace DortaRia
             {
                 return this.RespondToWriteMultipleRegisters(request);
             }
-            return null;
+            throw new IllegalModbusFunctionException();
         }
 
         /// <summary>
