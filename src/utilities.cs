@@ -388,7 +388,7 @@ namespace DortaRia
                                     }
                                     catch (Exception e)
                                     {
-                                        Console.Error.WriteLine(e.Message);
+                                        
                                     }
                                 }
                             }
