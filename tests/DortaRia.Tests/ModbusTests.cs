@@ -41,7 +41,7 @@ namespace DortaRia.Tests
 
     public class ModbusTests
     {
-        static Series5000ModbusDevice Demo(VirtualDevice device = null)
+        internal static Series5000ModbusDevice Demo(VirtualDevice device = null)
             => Series5000ModbusDevice.GetInstance(new VirtualChannel(device ?? new VirtualGridscan5000()), 1);
 
         static byte[] Hex(string hex) => hex.Split(' ').Select(h => Convert.ToByte(h, 16)).ToArray();

@@ -13,8 +13,6 @@ namespace DortaRia.Tests
     /// </summary>
     public class PageTests
     {
-        static Series5000ModbusDevice Demo() => Series5000ModbusDevice.GetInstance(new VirtualChannel(new VirtualGridscan5000()), 1);
-
         static void Click(Form page, string handler)
             => page.GetType().GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(page, new object[] { null, EventArgs.Empty });
 
@@ -42,7 +40,7 @@ namespace DortaRia.Tests
             {
                 info.ShowTab();
                 configuration.ShowTab();
-                var device = Demo();
+                var device = ModbusTests.Demo();
 
                 await info.OnConnected(device);
                 await configuration.OnConnected(device);
@@ -57,7 +55,7 @@ namespace DortaRia.Tests
         {
             using (var configuration = new TabConfiguration())
             {
-                var device = Demo();
+                var device = ModbusTests.Demo();
                 await configuration.OnConnected(device);
                 Find<NumericUpDown>(configuration, "ModbusAddressArrowlessNumericControl").Value = 5;
                 device.SetMaxRetries(-1);
