@@ -199,7 +199,7 @@ namespace DortaRia
         /// own. A set followed by separate gets may therefore see values from different cache
         /// times.
         /// </summary>
-        Task SetCustomOilConfiguration(String oilName, Single ostwaldSlopeM, Single ostwaldSlopeB);
+        Task SetCustomOilConfiguration(String oilName, Single ostwaldSlopeM, Single ostwaldOffsetB);
 
         /// <summary>
         /// Operating mode

@@ -47,7 +47,7 @@ namespace DortaRia
             this.UpdateButton = new System.Windows.Forms.Button();
             this.CustomOilPanelLabel = new System.Windows.Forms.Label();
             this.CustomOilPanel = new System.Windows.Forms.Panel();
-            this.OstwaldSlopeBArrowlessNumericControl = new DortaRia.ArrowlessNumericControl();
+            this.OstwaldOffsetBArrowlessNumericControl = new DortaRia.ArrowlessNumericControl();
             this.OstwaldSlopeMArrowlessNumericControl = new DortaRia.ArrowlessNumericControl();
             this.DeviceDatePicker = new System.Windows.Forms.DateTimePicker();
             this.DeviceTimePicker = new System.Windows.Forms.DateTimePicker();
@@ -57,15 +57,15 @@ namespace DortaRia
             this.DcCommandButton = new System.Windows.Forms.Button();
             this.DaCommandButton = new System.Windows.Forms.Button();
             this.DbCommandButton = new System.Windows.Forms.Button();
-            this.CalibrationGasTextBox = new DortaRia.ArrowlessNumericControl();
+            this.CalibrationGasArrowlessNumericControl = new DortaRia.ArrowlessNumericControl();
             this.DeviceClockPanelLabel = new System.Windows.Forms.Label();
             this.ModbusAddressArrowlessNumericControl = new DortaRia.ArrowlessNumericControl();
             this.UpdateConnectionButton = new System.Windows.Forms.Button();
             this.CommunicationSettingsPanel = new System.Windows.Forms.Panel();
             this.DestinationAddressLabel = new System.Windows.Forms.Label();
-            this.DestinationAddressTextBox = new DortaRia.ArrowlessNumericControl();
+            this.DestinationAddressArrowlessNumericControl = new DortaRia.ArrowlessNumericControl();
             this.SourceAddressLabel = new System.Windows.Forms.Label();
-            this.SourceAddressTextBox = new DortaRia.ArrowlessNumericControl();
+            this.SourceAddressArrowlessNumericControl = new DortaRia.ArrowlessNumericControl();
             this.StopBitsComboBox = new System.Windows.Forms.ComboBox();
             this.ParityBitComboBox = new System.Windows.Forms.ComboBox();
             this.StopBitLabel = new System.Windows.Forms.Label();
@@ -77,14 +77,14 @@ namespace DortaRia
             this.DeviceClockTimer = new System.Windows.Forms.Timer(this.components);
             this.VerticalDividerPictureBox = new System.Windows.Forms.PictureBox();
             this.CustomOilPanel.SuspendLayout();
-            ((System.ComponentModel.ISupportInitialize)(this.OstwaldSlopeBArrowlessNumericControl)).BeginInit();
+            ((System.ComponentModel.ISupportInitialize)(this.OstwaldOffsetBArrowlessNumericControl)).BeginInit();
             ((System.ComponentModel.ISupportInitialize)(this.OstwaldSlopeMArrowlessNumericControl)).BeginInit();
             this.CalibrationPanel.SuspendLayout();
-            ((System.ComponentModel.ISupportInitialize)(this.CalibrationGasTextBox)).BeginInit();
+            ((System.ComponentModel.ISupportInitialize)(this.CalibrationGasArrowlessNumericControl)).BeginInit();
             ((System.ComponentModel.ISupportInitialize)(this.ModbusAddressArrowlessNumericControl)).BeginInit();
             this.CommunicationSettingsPanel.SuspendLayout();
-            ((System.ComponentModel.ISupportInitialize)(this.DestinationAddressTextBox)).BeginInit();
-            ((System.ComponentModel.ISupportInitialize)(this.SourceAddressTextBox)).BeginInit();
+            ((System.ComponentModel.ISupportInitialize)(this.DestinationAddressArrowlessNumericControl)).BeginInit();
+            ((System.ComponentModel.ISupportInitialize)(this.SourceAddressArrowlessNumericControl)).BeginInit();
             this.DeviceClockPanel.SuspendLayout();
             ((System.ComponentModel.ISupportInitialize)(this.VerticalDividerPictureBox)).BeginInit();
             this.SuspendLayout();
@@ -407,7 +407,7 @@ namespace DortaRia
             // CustomOilPanel
             // 
             this.CustomOilPanel.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
-            this.CustomOilPanel.Controls.Add(this.OstwaldSlopeBArrowlessNumericControl);
+            this.CustomOilPanel.Controls.Add(this.OstwaldOffsetBArrowlessNumericControl);
             this.CustomOilPanel.Controls.Add(this.OstwaldOffsetBLabel);
             this.CustomOilPanel.Controls.Add(this.OstwaldBUnitLabel);
             this.CustomOilPanel.Controls.Add(this.OstwaldSlopeMArrowlessNumericControl);
@@ -422,25 +422,25 @@ namespace DortaRia
             this.CustomOilPanel.Size = new System.Drawing.Size(472, 157);
             this.CustomOilPanel.TabIndex = 35;
             // 
-            // OstwaldSlopeBArrowlessNumericControl
+            // OstwaldOffsetBArrowlessNumericControl
             // 
-            this.OstwaldSlopeBArrowlessNumericControl.DecimalPlaces = 6;
-            this.OstwaldSlopeBArrowlessNumericControl.Location = new System.Drawing.Point(248, 109);
-            this.OstwaldSlopeBArrowlessNumericControl.Margin = new System.Windows.Forms.Padding(4, 5, 4, 5);
-            this.OstwaldSlopeBArrowlessNumericControl.Maximum = new decimal(new int[] {
+            this.OstwaldOffsetBArrowlessNumericControl.DecimalPlaces = 6;
+            this.OstwaldOffsetBArrowlessNumericControl.Location = new System.Drawing.Point(248, 109);
+            this.OstwaldOffsetBArrowlessNumericControl.Margin = new System.Windows.Forms.Padding(4, 5, 4, 5);
+            this.OstwaldOffsetBArrowlessNumericControl.Maximum = new decimal(new int[] {
             -2,
             0,
             0,
             0});
-            this.OstwaldSlopeBArrowlessNumericControl.Minimum = new decimal(new int[] {
+            this.OstwaldOffsetBArrowlessNumericControl.Minimum = new decimal(new int[] {
             1000000,
             0,
             0,
             -2147483648});
-            this.OstwaldSlopeBArrowlessNumericControl.Name = "OstwaldSlopeBArrowlessNumericControl";
-            this.OstwaldSlopeBArrowlessNumericControl.Size = new System.Drawing.Size(150, 26);
-            this.OstwaldSlopeBArrowlessNumericControl.TabIndex = 6;
-            this.OstwaldSlopeBArrowlessNumericControl.Value = new decimal(new int[] {
+            this.OstwaldOffsetBArrowlessNumericControl.Name = "OstwaldOffsetBArrowlessNumericControl";
+            this.OstwaldOffsetBArrowlessNumericControl.Size = new System.Drawing.Size(150, 26);
+            this.OstwaldOffsetBArrowlessNumericControl.TabIndex = 6;
+            this.OstwaldOffsetBArrowlessNumericControl.Value = new decimal(new int[] {
             1,
             0,
             0,
@@ -523,7 +523,7 @@ namespace DortaRia
             this.CalibrationPanel.Controls.Add(this.CalibrationGasLabel);
             this.CalibrationPanel.Controls.Add(this.CalibrationGasUnitLabel);
             this.CalibrationPanel.Controls.Add(this.CalibrationDateLabel);
-            this.CalibrationPanel.Controls.Add(this.CalibrationGasTextBox);
+            this.CalibrationPanel.Controls.Add(this.CalibrationGasArrowlessNumericControl);
             this.CalibrationPanel.Enabled = false;
             this.CalibrationPanel.Location = new System.Drawing.Point(34, 472);
             this.CalibrationPanel.Margin = new System.Windows.Forms.Padding(4, 5, 4, 5);
@@ -565,19 +565,19 @@ namespace DortaRia
             this.DbCommandButton.UseVisualStyleBackColor = true;
             this.DbCommandButton.Click += new System.EventHandler(this.U_DbCommand_Click);
             // 
-            // CalibrationGasTextBox
+            // CalibrationGasArrowlessNumericControl
             // 
-            this.CalibrationGasTextBox.Location = new System.Drawing.Point(10, 91);
-            this.CalibrationGasTextBox.Margin = new System.Windows.Forms.Padding(4, 5, 4, 5);
-            this.CalibrationGasTextBox.Maximum = new decimal(new int[] {
+            this.CalibrationGasArrowlessNumericControl.Location = new System.Drawing.Point(10, 91);
+            this.CalibrationGasArrowlessNumericControl.Margin = new System.Windows.Forms.Padding(4, 5, 4, 5);
+            this.CalibrationGasArrowlessNumericControl.Maximum = new decimal(new int[] {
             -2,
             0,
             0,
             0});
-            this.CalibrationGasTextBox.Name = "CalibrationGasTextBox";
-            this.CalibrationGasTextBox.Size = new System.Drawing.Size(90, 26);
-            this.CalibrationGasTextBox.TabIndex = 2;
-            this.CalibrationGasTextBox.Value = new decimal(new int[] {
+            this.CalibrationGasArrowlessNumericControl.Name = "CalibrationGasArrowlessNumericControl";
+            this.CalibrationGasArrowlessNumericControl.Size = new System.Drawing.Size(90, 26);
+            this.CalibrationGasArrowlessNumericControl.TabIndex = 2;
+            this.CalibrationGasArrowlessNumericControl.Value = new decimal(new int[] {
             1,
             0,
             0,
@@ -632,9 +632,9 @@ namespace DortaRia
             this.CommunicationSettingsPanel.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
             this.CommunicationSettingsPanel.Controls.Add(this.BaudRateComboBox);
             this.CommunicationSettingsPanel.Controls.Add(this.DestinationAddressLabel);
-            this.CommunicationSettingsPanel.Controls.Add(this.DestinationAddressTextBox);
+            this.CommunicationSettingsPanel.Controls.Add(this.DestinationAddressArrowlessNumericControl);
             this.CommunicationSettingsPanel.Controls.Add(this.SourceAddressLabel);
-            this.CommunicationSettingsPanel.Controls.Add(this.SourceAddressTextBox);
+            this.CommunicationSettingsPanel.Controls.Add(this.SourceAddressArrowlessNumericControl);
             this.CommunicationSettingsPanel.Controls.Add(this.StopBitsComboBox);
             this.CommunicationSettingsPanel.Controls.Add(this.ParityBitComboBox);
             this.CommunicationSettingsPanel.Controls.Add(this.StopBitLabel);
@@ -661,29 +661,29 @@ namespace DortaRia
             this.DestinationAddressLabel.Text = "Destination";
             this.DestinationAddressLabel.Visible = false;
             // 
-            // DestinationAddressTextBox
+            // DestinationAddressArrowlessNumericControl
             // 
-            this.DestinationAddressTextBox.Location = new System.Drawing.Point(166, 85);
-            this.DestinationAddressTextBox.Margin = new System.Windows.Forms.Padding(4, 5, 4, 5);
-            this.DestinationAddressTextBox.Maximum = new decimal(new int[] {
+            this.DestinationAddressArrowlessNumericControl.Location = new System.Drawing.Point(166, 85);
+            this.DestinationAddressArrowlessNumericControl.Margin = new System.Windows.Forms.Padding(4, 5, 4, 5);
+            this.DestinationAddressArrowlessNumericControl.Maximum = new decimal(new int[] {
             65519,
             0,
             0,
             0});
-            this.DestinationAddressTextBox.Minimum = new decimal(new int[] {
+            this.DestinationAddressArrowlessNumericControl.Minimum = new decimal(new int[] {
             1,
             0,
             0,
             0});
-            this.DestinationAddressTextBox.Name = "DestinationAddressTextBox";
-            this.DestinationAddressTextBox.Size = new System.Drawing.Size(126, 26);
-            this.DestinationAddressTextBox.TabIndex = 47;
-            this.DestinationAddressTextBox.Value = new decimal(new int[] {
+            this.DestinationAddressArrowlessNumericControl.Name = "DestinationAddressArrowlessNumericControl";
+            this.DestinationAddressArrowlessNumericControl.Size = new System.Drawing.Size(126, 26);
+            this.DestinationAddressArrowlessNumericControl.TabIndex = 47;
+            this.DestinationAddressArrowlessNumericControl.Value = new decimal(new int[] {
             1,
             0,
             0,
             0});
-            this.DestinationAddressTextBox.Visible = false;
+            this.DestinationAddressArrowlessNumericControl.Visible = false;
             // 
             // SourceAddressLabel
             // 
@@ -695,29 +695,29 @@ namespace DortaRia
             this.SourceAddressLabel.TabIndex = 44;
             this.SourceAddressLabel.Text = "Source";
             // 
-            // SourceAddressTextBox
+            // SourceAddressArrowlessNumericControl
             // 
-            this.SourceAddressTextBox.Location = new System.Drawing.Point(166, 32);
-            this.SourceAddressTextBox.Margin = new System.Windows.Forms.Padding(4, 5, 4, 5);
-            this.SourceAddressTextBox.Maximum = new decimal(new int[] {
+            this.SourceAddressArrowlessNumericControl.Location = new System.Drawing.Point(166, 32);
+            this.SourceAddressArrowlessNumericControl.Margin = new System.Windows.Forms.Padding(4, 5, 4, 5);
+            this.SourceAddressArrowlessNumericControl.Maximum = new decimal(new int[] {
             65519,
             0,
             0,
             0});
-            this.SourceAddressTextBox.Minimum = new decimal(new int[] {
+            this.SourceAddressArrowlessNumericControl.Minimum = new decimal(new int[] {
             1,
             0,
             0,
             0});
-            this.SourceAddressTextBox.Name = "SourceAddressTextBox";
-            this.SourceAddressTextBox.Size = new System.Drawing.Size(126, 26);
-            this.SourceAddressTextBox.TabIndex = 45;
-            this.SourceAddressTextBox.Value = new decimal(new int[] {
+            this.SourceAddressArrowlessNumericControl.Name = "SourceAddressArrowlessNumericControl";
+            this.SourceAddressArrowlessNumericControl.Size = new System.Drawing.Size(126, 26);
+            this.SourceAddressArrowlessNumericControl.TabIndex = 45;
+            this.SourceAddressArrowlessNumericControl.Value = new decimal(new int[] {
             1,
             0,
             0,
             0});
-            this.SourceAddressTextBox.Visible = false;
+            this.SourceAddressArrowlessNumericControl.Visible = false;
             // 
             // StopBitsComboBox
             // 
@@ -857,16 +857,16 @@ namespace DortaRia
             this.Text = "Configuration";
             this.CustomOilPanel.ResumeLayout(false);
             this.CustomOilPanel.PerformLayout();
-            ((System.ComponentModel.ISupportInitialize)(this.OstwaldSlopeBArrowlessNumericControl)).EndInit();
+            ((System.ComponentModel.ISupportInitialize)(this.OstwaldOffsetBArrowlessNumericControl)).EndInit();
             ((System.ComponentModel.ISupportInitialize)(this.OstwaldSlopeMArrowlessNumericControl)).EndInit();
             this.CalibrationPanel.ResumeLayout(false);
             this.CalibrationPanel.PerformLayout();
-            ((System.ComponentModel.ISupportInitialize)(this.CalibrationGasTextBox)).EndInit();
+            ((System.ComponentModel.ISupportInitialize)(this.CalibrationGasArrowlessNumericControl)).EndInit();
             ((System.ComponentModel.ISupportInitialize)(this.ModbusAddressArrowlessNumericControl)).EndInit();
             this.CommunicationSettingsPanel.ResumeLayout(false);
             this.CommunicationSettingsPanel.PerformLayout();
-            ((System.ComponentModel.ISupportInitialize)(this.DestinationAddressTextBox)).EndInit();
-            ((System.ComponentModel.ISupportInitialize)(this.SourceAddressTextBox)).EndInit();
+            ((System.ComponentModel.ISupportInitialize)(this.DestinationAddressArrowlessNumericControl)).EndInit();
+            ((System.ComponentModel.ISupportInitialize)(this.SourceAddressArrowlessNumericControl)).EndInit();
             this.DeviceClockPanel.ResumeLayout(false);
             ((System.ComponentModel.ISupportInitialize)(this.VerticalDividerPictureBox)).EndInit();
             this.ResumeLayout(false);
@@ -903,12 +903,11 @@ namespace DortaRia
         private System.Windows.Forms.Button UpdateButton;
         private ArrowlessNumericControl ModbusAddressArrowlessNumericControl;
         private ArrowlessNumericControl OstwaldSlopeMArrowlessNumericControl;
-        private ArrowlessNumericControl OstwaldSlopeBArrowlessNumericControl;
-        private ArrowlessNumericControl CalibrationGasTextBox;
+        private ArrowlessNumericControl OstwaldOffsetBArrowlessNumericControl;
+        private ArrowlessNumericControl CalibrationGasArrowlessNumericControl;
         private System.Windows.Forms.Label CustomOilPanelLabel;
         private System.Windows.Forms.Panel CustomOilPanel;
         private System.Windows.Forms.DateTimePicker DeviceDatePicker;
-        private System.Windows.Forms.DateTimePicker dateTimePicker2;
         private System.Windows.Forms.DateTimePicker DeviceTimePicker;
         private System.Windows.Forms.DateTimePicker CalibrationDatePicker;
         private System.Windows.Forms.Label ConnectionSettingsChangeWarning;
@@ -929,9 +928,9 @@ namespace DortaRia
         private System.Windows.Forms.Timer TabHeartbeatTimer;
         private System.Windows.Forms.Timer DeviceClockTimer;
         private System.Windows.Forms.Label DestinationAddressLabel;
-        private ArrowlessNumericControl DestinationAddressTextBox;
+        private ArrowlessNumericControl DestinationAddressArrowlessNumericControl;
         private System.Windows.Forms.Label SourceAddressLabel;
-        private ArrowlessNumericControl SourceAddressTextBox;
+        private ArrowlessNumericControl SourceAddressArrowlessNumericControl;
         private System.Windows.Forms.PictureBox VerticalDividerPictureBox;
     }
 }

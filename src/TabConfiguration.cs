@@ -146,9 +146,9 @@ namespace DortaRia
             if (_currentDevice is Series5000Dnp3Device)
             {
                 SourceAddressLabel.Visible = true;
-                SourceAddressTextBox.Visible = true;
+                SourceAddressArrowlessNumericControl.Visible = true;
                 DestinationAddressLabel.Visible = true;
-                DestinationAddressTextBox.Visible = true;
+                DestinationAddressArrowlessNumericControl.Visible = true;
                 ModbusAddressArrowlessNumericControl.Visible = false;
                 ModbusAddressLabel.Visible = false;
 
@@ -158,9 +158,9 @@ namespace DortaRia
             else
             {
                 SourceAddressLabel.Visible = false;
-                SourceAddressTextBox.Visible = false;
+                SourceAddressArrowlessNumericControl.Visible = false;
                 DestinationAddressLabel.Visible = false;
-                DestinationAddressTextBox.Visible = false;
+                DestinationAddressArrowlessNumericControl.Visible = false;
                 ModbusAddressArrowlessNumericControl.Visible = true;
                 ModbusAddressLabel.Visible = true;
 
@@ -210,7 +210,7 @@ namespace DortaRia
             OilTypeComboBox.SelectedIndex = 0;
             OilTypeNameTextBox.Text = string.Empty;
             OstwaldSlopeMArrowlessNumericControl.Value = 1;
-            OstwaldSlopeBArrowlessNumericControl.Value = 1;
+            OstwaldOffsetBArrowlessNumericControl.Value = 1;
         }
 
         protected override void OnTabShow()
@@ -431,7 +431,7 @@ namespace DortaRia
             try
             {
                 float offsetB = await _currentDevice.GetOstwaldOffsetB(cacheMs);
-                OstwaldSlopeBArrowlessNumericControl.Value = (decimal)offsetB;
+                OstwaldOffsetBArrowlessNumericControl.Value = (decimal)offsetB;
                 _lastOstwaldOffsetB = offsetB;
             }
             catch (Exception ex)
@@ -652,7 +652,7 @@ namespace DortaRia
                 // the last values read from the device. 1 is used when nothing has been read yet.
                 OilTypeNameTextBox.Text = _lastOilName ?? string.Empty;
                 OstwaldSlopeMArrowlessNumericControl.Value = (decimal)( _lastOstwaldSlopeM ?? 1 );
-                OstwaldSlopeBArrowlessNumericControl.Value = (decimal)( _lastOstwaldOffsetB ?? 1 );
+                OstwaldOffsetBArrowlessNumericControl.Value = (decimal)( _lastOstwaldOffsetB ?? 1 );
             }
         }
 
@@ -722,8 +722,8 @@ namespace DortaRia
 
             try
             {
-                SourceAddressTextBox.Value = parameters.SourceAddress;
-                DestinationAddressTextBox.Value = parameters.DestinationAddress;
+                SourceAddressArrowlessNumericControl.Value = parameters.SourceAddress;
+                DestinationAddressArrowlessNumericControl.Value = parameters.DestinationAddress;
             }
             catch (Exception ex)
             {
@@ -871,8 +871,8 @@ namespace DortaRia
             // The designer limits keep these casts in range: Modbus address 1 to 247 fits a byte,
             // and DNP3 addresses 1 to 65519 fit a ushort.
             configuration.ModbusAddress = (byte)ModbusAddressArrowlessNumericControl.Value;
-            configuration.Dnp3SourceAddress = (ushort)SourceAddressTextBox.Value;
-            configuration.Dnp3DestinationAddress = (ushort)DestinationAddressTextBox.Value;
+            configuration.Dnp3SourceAddress = (ushort)SourceAddressArrowlessNumericControl.Value;
+            configuration.Dnp3DestinationAddress = (ushort)DestinationAddressArrowlessNumericControl.Value;
 
             // The combo box index is stored as the enum value, so the item order must match the
             // OilTypeSelection and OperatingMode values. An index of -1 wraps to 65535.
@@ -883,7 +883,7 @@ namespace DortaRia
 
             configuration.CustomOilName = OilTypeNameTextBox.Text;
             configuration.OstwaldSlopeM = (float)(float)OstwaldSlopeMArrowlessNumericControl.Value;
-            configuration.OstwaldOffsetB = (float)(float)OstwaldSlopeBArrowlessNumericControl.Value;
+            configuration.OstwaldOffsetB = (float)(float)OstwaldOffsetBArrowlessNumericControl.Value;
             
             return configuration;
         }
