@@ -32,10 +32,10 @@ namespace DortaRia
             {
                 var portnames = SerialPort.GetPortNames();
                 var ports = searcher.Get().Cast<ManagementBaseObject>().ToList();
-                var tList = (from p in ports select p["Caption"].ToString());
-                var pList = new List<SerialPortInfo>();
+                var captions = (from p in ports select p["Caption"].ToString());
+                var portList = new List<SerialPortInfo>();
 
-                foreach (string s in tList)
+                foreach (string s in captions)
                 {
                     string name;
                     string caption;
@@ -65,14 +65,14 @@ namespace DortaRia
 
                     var info = new SerialPortInfo(name, caption);
 
-                    pList.Add(info);
+                    portList.Add(info);
                 }
 
                 log.Info("Found COM ports:");
-                foreach (var p in pList)
+                foreach (var p in portList)
                     log.Info($"Port name: [{p.Name}], Description [{p.Description}]");
 
-                return pList;
+                return portList;
             }
         }
 

@@ -12,9 +12,9 @@ namespace DortaRia {
             /// <summary>
             /// The time is in Unix milliseconds UTC.
             /// </summary>
-            public CachedFieldValue(byte[] value, long cachTimeUtc) {
+            public CachedFieldValue(byte[] value, long cacheTimeUtc) {
                 Value = value;
-                CacheTimeUtc = cachTimeUtc;
+                CacheTimeUtc = cacheTimeUtc;
             }
 
             public byte[] Value { get; private set; }

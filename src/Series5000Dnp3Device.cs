@@ -263,8 +263,8 @@ namespace DortaRia
         {
             AddTypedListener<Int16>(FieldPressureUnitsRead, (o, d) =>
             {
-                if (PressureUnit.TryFromValue(d, out var us))
-                    action(o, us);
+                if (PressureUnit.TryFromValue(d, out var unit))
+                    action(o, unit);
             }, useLastCachedValue);
         }
         #endregion

@@ -181,8 +181,8 @@ namespace DortaRia
         {
             // Raw values with no matching PressureUnit throw BadValueException rather than
             // returning a default.
-            if (PressureUnit.TryFromValue(await ReadOrCached(FieldPressureUnits, cacheMs), out var pupr))
-                return pupr;
+            if (PressureUnit.TryFromValue(await ReadOrCached(FieldPressureUnits, cacheMs), out var unit))
+                return unit;
             throw new BadValueException();
         }
         public async Task SetPressureUnit(PressureUnit pressureUnit)
@@ -205,7 +205,7 @@ namespace DortaRia
         public void AddListener_PressureUnit(Action<object, PressureUnit> action,
             bool useLastCachedValue = true)
             => AddTypedListener(FieldPressureUnits,
-                    delegate (object o, UInt16 d) { if (PressureUnit.TryFromValue(d, out var pupr)) action.Invoke(o, pupr); },
+                    delegate (object o, UInt16 d) { if (PressureUnit.TryFromValue(d, out var unit)) action.Invoke(o, unit); },
                     useLastCachedValue);
 
 
@@ -320,8 +320,8 @@ namespace DortaRia
 
         public async Task<OperatingMode> GetOperatingMode(uint? cacheMs = null)
         {
-            if (OperatingMode.TryFromValue(await ReadOrCached(F_OperatingMode, cacheMs), out var opmo))
-                return opmo;
+            if (OperatingMode.TryFromValue(await ReadOrCached(F_OperatingMode, cacheMs), out var mode))
+                return mode;
             throw new BadValueException();
         }
         public async Task SetOperatingMode(OperatingMode operatingMode)
@@ -473,8 +473,8 @@ namespace DortaRia
             // parameters, then released by the using block.
             using (var operation = await MessageScheduler.GetTransmissionOperation())
             {
-                if (operation.Channel is ParameterizedTransmissionChannel<SerialConnectionParameters> passptc)
-                    return passptc.GetConnectionParameters();
+                if (operation.Channel is ParameterizedTransmissionChannel<SerialConnectionParameters> serialChannel)
+                    return serialChannel.GetConnectionParameters();
             }
             // Thrown when the channel carries no serial connection parameters.
             throw new NotSupportedException();
@@ -483,7 +483,7 @@ namespace DortaRia
         {
             // A rate not recognised by BaudRate is ignored entirely; parity and stop bits are
             // still processed below.
-            if (BaudRate.TryFromRate(parameters.BaudRate, out var baudObj))
+            if (BaudRate.TryFromRate(parameters.BaudRate, out var baudRate))
             {
                 var age = SinceCached(F_BaudRate);
                 // Writes only when the baud rate has never been cached, or the cached value
@@ -491,11 +491,11 @@ namespace DortaRia
                 // value that cannot be read back also skips it.
                 if (!age.HasValue
                     || (TryGetCachedValue(F_BaudRate, out ushort value, 0L)
-                    && value != (ushort)baudObj.Value))
+                    && value != (ushort)baudRate.Value))
                 {
                     try
                     {
-                        await Write(F_BaudRate, (ushort)baudObj.Value);
+                        await Write(F_BaudRate, (ushort)baudRate.Value);
                     }
                     catch (Exception e)
                     {
@@ -507,21 +507,21 @@ namespace DortaRia
 
             // A parity/stop-bit combination with no matching enum value yields null and nothing is
             // written.
-            var eps = EnumFromParityStopBits(parameters.ParityBit, parameters.StopBits);
-            if (eps.HasValue)
+            var parityStopBits = EnumFromParityStopBits(parameters.ParityBit, parameters.StopBits);
+            if (parityStopBits.HasValue)
             {
-                var epsValue = eps.GetValueOrDefault();
+                var parityStopBitsValue = parityStopBits.GetValueOrDefault();
 
                 var age = SinceCached(F_ParityStopBits);
                 // Same rule as for the baud rate: write only when uncached or when the cached
                 // value differs.
                 if (!age.HasValue
                     || (TryGetCachedValue(F_ParityStopBits, out ushort value, 0L)
-                    && value != (ushort)epsValue))
+                    && value != (ushort)parityStopBitsValue))
                 {
                     try
                     {
-                        await Write(F_ParityStopBits, (ushort)epsValue);
+                        await Write(F_ParityStopBits, (ushort)parityStopBitsValue);
                     }
                     catch (Exception)
                     {
@@ -567,8 +567,8 @@ namespace DortaRia
                     // The protocol's address is switched only after the write succeeds, so later
                     // requests go to the new address. If the write throws, the protocol keeps the
                     // old address and the error reaches the caller.
-                    if (MessageProtocol is ParameterizedMessageProtocol<DeviceParameters> pmpdp)
-                        pmpdp.SetParameters(parameters);
+                    if (MessageProtocol is ParameterizedMessageProtocol<DeviceParameters> protocol)
+                        protocol.SetParameters(parameters);
                 }
                 catch (Exception)
                 {
@@ -581,12 +581,12 @@ namespace DortaRia
         {
             AddTypedListener<UInt16>(
                 F_ModbusAddress,
-                delegate (object sender, UInt16 intform)
+                delegate (object sender, UInt16 address)
                 {
                     // The cast to byte keeps only the low 8 bits of the register, e.g. 300 becomes
                     // 44. The range check done in GetModbusParameters is not applied here.
-                    DeviceParameters dpRef = new DeviceParameters((byte)intform);
-                    callback.Invoke(sender, dpRef);
+                    DeviceParameters parameters = new DeviceParameters((byte)address);
+                    callback.Invoke(sender, parameters);
                 },
                 bFireWithLastCached: false);
         }

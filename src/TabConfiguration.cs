@@ -985,9 +985,9 @@ namespace DortaRia
 
         private void issueDbCommand()
         {
-            DialogResult daCommandResult = MessageBox.Show("Issuing a DB command will configure internal calibration values that could affect the accuracy of the device's measurements.\n\nAre you sure you'd like to issue a DB command?", "DB Command Confirmation", MessageBoxButtons.YesNo, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button2);
+            DialogResult dbCommandResult = MessageBox.Show("Issuing a DB command will configure internal calibration values that could affect the accuracy of the device's measurements.\n\nAre you sure you'd like to issue a DB command?", "DB Command Confirmation", MessageBoxButtons.YesNo, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button2);
 
-            if (daCommandResult != DialogResult.Yes)
+            if (dbCommandResult != DialogResult.Yes)
             {
                 return;
             }
@@ -996,9 +996,9 @@ namespace DortaRia
 
         private void issueDcCommand()
         {
-            DialogResult daCommandResult = MessageBox.Show("Issuing a DC command will clear calibration values set by previous DA/DB commands.\n\nAre you sure you'd like to issue a DC command?", "DC Command Confirmation", MessageBoxButtons.YesNo, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button2);
+            DialogResult dcCommandResult = MessageBox.Show("Issuing a DC command will clear calibration values set by previous DA/DB commands.\n\nAre you sure you'd like to issue a DC command?", "DC Command Confirmation", MessageBoxButtons.YesNo, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button2);
 
-            if (daCommandResult != DialogResult.Yes)
+            if (dcCommandResult != DialogResult.Yes)
             {
                 return;
             }

@@ -372,9 +372,9 @@ namespace DortaRia
             {
                 // Panel children are created disabled in the designer, so they are enabled one by
                 // one when Ethernet is chosen.
-                foreach (Control C in TcpPanel.Controls)
+                foreach (Control control in TcpPanel.Controls)
                 {
-                    C.Enabled = true;
+                    control.Enabled = true;
                 }
             }
         }
@@ -449,23 +449,23 @@ namespace DortaRia
         }
 
         private async void U_TempModbusSwitch_Click(object sender, EventArgs e) {
-            ushort SOURCE_ADDR = (ushort)SourceAddressNumericUpDown.Value;
-            ushort DEST_ADDR = (ushort)DestinationAddressNumericUpDown.Value;
+            ushort sourceAddress = (ushort)SourceAddressNumericUpDown.Value;
+            ushort destinationAddress = (ushort)DestinationAddressNumericUpDown.Value;
 
             String comPort = GetSelectedCOMPort();
-            int baudRAte = GetSelectedBaudRate();
-            Parity pb = GetParity();
-            Boolean sbs = GetStopBitOne();
+            int baudRate = GetSelectedBaudRate();
+            Parity parity = GetParity();
+            Boolean stopBitOne = GetStopBitOne();
             // All serial settings are read from the controls before Task.Run, because the controls
             // must only be touched on the UI thread.
             SerialPort openedPort = await Task.Run(() => {
                 SerialPort port = new SerialPort()
                 {
                     PortName = comPort,
-                    BaudRate = baudRAte,
-                    Parity = pb,
+                    BaudRate = baudRate,
+                    Parity = parity,
                     DataBits = 8,
-                    StopBits = sbs ? StopBits.One : StopBits.Two,
+                    StopBits = stopBitOne ? StopBits.One : StopBits.Two,
                     Handshake = Handshake.None,
                     // Set the read/write timeouts
                     ReadTimeout = 2500,
@@ -477,9 +477,9 @@ namespace DortaRia
 
                 // Fixed link-layer header used only to log a CRC from DNP3.CRC for comparison with
                 // a known value; it is never sent on the port.
-                byte[] t = new byte[] {0x05, 0x64, 0x05, 0x40, 0x03, 0x00, 0x04, 0x00};
-                UInt16 tCrc = DNP3.CRC(t, 0, t.Length);
-                _log.Info($"{MethodBase.GetCurrentMethod().Name} - generated test CRC: {Utilities.ByteArrayToString(DNP3.UInt16ToLoHiBytes(tCrc), true, true)}");
+                byte[] testHeader = new byte[] {0x05, 0x64, 0x05, 0x40, 0x03, 0x00, 0x04, 0x00};
+                UInt16 testCrc = DNP3.CRC(testHeader, 0, testHeader.Length);
+                _log.Info($"{MethodBase.GetCurrentMethod().Name} - generated test CRC: {Utilities.ByteArrayToString(DNP3.UInt16ToLoHiBytes(testCrc), true, true)}");
 
                 try
                 {
@@ -493,9 +493,9 @@ namespace DortaRia
                     }
 
                     var start = DateTimeOffset.Now.ToUnixTimeMilliseconds();
-                    var msgr = new DNP3.SingleDeviceDnp3Messager(port, SOURCE_ADDR, DEST_ADDR);
+                    var messager = new DNP3.SingleDeviceDnp3Messager(port, sourceAddress, destinationAddress);
 
-                    msgr.SendMessage(msgr.reset_linkstate_header());
+                    messager.SendMessage(messager.reset_linkstate_header());
 
                     var step = "reset";
                     string[] next = new String[] { "nothing", "reset", "read" };
@@ -534,24 +534,24 @@ namespace DortaRia
                         // last request is resent according to how far the exchange has got.
                         if (response[3] == 0x40) // LINK_NOT_RESET, send it back.
                         {
-                            msgr.SendMessage(msgr.ACK_req());
-                            msgr.resetFcb();
-                            msgr.resetOutstationFcb();
+                            messager.SendMessage(messager.ACK_req());
+                            messager.resetFcb();
+                            messager.resetOutstationFcb();
                             if (next[i] == "nothing")
-                                msgr.SendMessage(msgr.reset_linkstate_header());
+                                messager.SendMessage(messager.reset_linkstate_header());
                             else if (next[i] == "reset")
-                                msgr.SendMessage(msgr.MakeBasicReadModbusSwitchFieldFrame());
+                                messager.SendMessage(messager.MakeBasicReadModbusSwitchFieldFrame());
                         }
                         else if (step == "reset" && response[3] == 0x00) // LINK_RESET_OK
                         {
                             _log.Info($"{MethodBase.GetCurrentMethod().Name} - outstation ACK'd reset.");
                             i = 1;
-                            msgr.SendMessage(msgr.MakeBasicReadModbusSwitchFieldFrame());
+                            messager.SendMessage(messager.MakeBasicReadModbusSwitchFieldFrame());
                             step = "read";
                         }
                         else if (step == "reset")
                         {
-                            msgr.SendMessage(msgr.reset_linkstate_header());
+                            messager.SendMessage(messager.reset_linkstate_header());
                         }
                         else if (step == "read")
                         { // LINK_RXD_OK = 0x00

@@ -358,9 +358,9 @@ namespace DortaRia
                     using (var structStream = structZipEntry.Open())
                     using (var sr = new StreamReader(structStream))
                     {
-                        var base64EncryptedChipId = sr.ReadToEnd();
+                        var base64EncryptedStruct = sr.ReadToEnd();
 
-                        Console.WriteLine("Encrypted zip content: " + base64EncryptedChipId);
+                        Console.WriteLine("Encrypted zip content: " + base64EncryptedStruct);
 
                         string decryptedSerializedObj = string.Empty;
 
@@ -374,7 +374,7 @@ namespace DortaRia
                             AES.Padding = PaddingMode.PKCS7;
                             var cryptoTransform = AES.CreateDecryptor();
 
-                            using (var ms = new MemoryStream(Convert.FromBase64String(base64EncryptedChipId)))
+                            using (var ms = new MemoryStream(Convert.FromBase64String(base64EncryptedStruct)))
                             {
                                 using (var cs = new CryptoStream(ms, cryptoTransform, CryptoStreamMode.Read))
 
