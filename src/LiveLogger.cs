@@ -357,7 +357,7 @@ namespace DortaRia
                     cacheWindowValueToUse = 5000;
                     // Modbus reports moisture in tenths of a percent. For example, 123 is written
                     // as 12.3. DNP3 values are written as read.
-                    r = (double)(await _device.GetMoisturePercent(CacheWindow(useAnyCache, cacheWindowValueToUse))) / 10.0;
+                    r = (await _device.GetMoisturePercent(CacheWindow(useAnyCache, cacheWindowValueToUse))) / 10.0;
                     _knownValues["MoistureRH"] = string.Empty + r;
                 }
 
@@ -380,7 +380,7 @@ namespace DortaRia
                     cacheWindowValueToUse = 5000;
                     // Modbus pressure is scaled by 10 and rounded to two places. For example,
                     // 101.3 becomes 1013.
-                    t = (double)(await _device.GetPressure(CacheWindow(useAnyCache, cacheWindowValueToUse))) * 10.0;
+                    t = (await _device.GetPressure(CacheWindow(useAnyCache, cacheWindowValueToUse))) * 10.0;
                     _knownValues["Pressure"] = string.Empty + Math.Round(t, 2);
                 }
 

@@ -500,7 +500,7 @@ namespace DortaRia
 
                 System.Console.WriteLine("DateTimeOffset -> " + dto.ToString());
 
-                Int64 timestamp = (Int64)dto.ToUnixTimeMilliseconds();
+                Int64 timestamp = dto.ToUnixTimeMilliseconds();
 
                 System.Console.WriteLine("Timestamp -> " + timestamp.ToString());
 
@@ -664,7 +664,7 @@ namespace DortaRia
 
                         // Validate correct state
                         cacheMs = null;
-                        if ((OilTypeOperation)await GetCustomOilOperationState(cacheMs) == OilTypeOperation.Null)
+                        if (await GetCustomOilOperationState(cacheMs) == OilTypeOperation.Null)
                         {
                             break;
                         }
@@ -729,9 +729,9 @@ namespace DortaRia
         {
             // Skips the whole write when the requested source and destination equal what the
             // protocol already uses. This avoids a needless apply on the device.
-            if (MessageProtocol is ParameterizedMessageProtocol<DeviceParameters>)
+            if (MessageProtocol is ParameterizedMessageProtocol<DeviceParameters> parameterizedProtocol)
             {
-                var p = ((ParameterizedMessageProtocol<DeviceParameters>)MessageProtocol).GetParameters();
+                var p = parameterizedProtocol.GetParameters();
                 if (parameters.SourceAddress == p.SourceAddress && parameters.DestinationAddress == p.DestinationAddress)
                 {
                     // No need if same
@@ -748,9 +748,9 @@ namespace DortaRia
                 await Write(F_ApplyDnp3Addressing, (UInt16)1);
                 // The local protocol is switched to the new addresses only after all three writes
                 // succeed, so later requests are addressed the way the device now expects.
-                if (MessageProtocol is SingleDeviceMessageProtocol)
+                if (MessageProtocol is SingleDeviceMessageProtocol singleDeviceProtocol)
                 {
-                    ((SingleDeviceMessageProtocol)MessageProtocol).SetParameters(parameters);
+                    singleDeviceProtocol.SetParameters(parameters);
                 }
             }
             catch (Exception)
@@ -794,9 +794,9 @@ namespace DortaRia
             // Channels without serial parameters lead to NotSupportedException.
             using (var operation = await MessageScheduler.GetTransmissionOperation())
             {
-                if (operation.Channel is ParameterizedTransmissionChannel<SerialConnectionParameters>)
+                if (operation.Channel is ParameterizedTransmissionChannel<SerialConnectionParameters> serialChannel)
                 {
-                    return ((ParameterizedTransmissionChannel<SerialConnectionParameters>)operation.Channel).GetConnectionParameters();
+                    return serialChannel.GetConnectionParameters();
                 }
             }
 

@@ -632,7 +632,7 @@ namespace DortaRia
             // Set the device's serial connection parameters
             StopBits stopBits = Series5000.StopBitsFromEnum((Series5000.EParityStopBits)config.ParityStopBits) == 2 ? StopBits.Two : StopBits.One;
             // The first argument, null, is passed through as is.
-            SerialConnectionParameters serialConnectionParameters = new SerialConnectionParameters(null, (int)config.BaudRate, Series5000.ParityFromEnum((Series5000.EParityStopBits)config.ParityStopBits), stopBits);
+            SerialConnectionParameters serialConnectionParameters = new SerialConnectionParameters(null, config.BaudRate, Series5000.ParityFromEnum((Series5000.EParityStopBits)config.ParityStopBits), stopBits);
             await _currentDevice.SetSerialConnectionParameters(serialConnectionParameters);
         }
 
@@ -882,8 +882,8 @@ namespace DortaRia
             configuration.ParityStopBits = (ushort)GetParityStopBits();
 
             configuration.CustomOilName = OilTypeNameTextBox.Text;
-            configuration.OstwaldSlopeM = (float)(float)OstwaldSlopeMArrowlessNumericControl.Value;
-            configuration.OstwaldOffsetB = (float)(float)OstwaldOffsetBArrowlessNumericControl.Value;
+            configuration.OstwaldSlopeM = (float)OstwaldSlopeMArrowlessNumericControl.Value;
+            configuration.OstwaldOffsetB = (float)OstwaldOffsetBArrowlessNumericControl.Value;
             
             return configuration;
         }

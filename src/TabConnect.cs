@@ -616,13 +616,13 @@ namespace DortaRia
             // Each branch opens the channel and makes a single request with retries set to 0, so a
             // wrong address or port fails quickly. Retries are raised only after that request
             // succeeds. Any exception becomes a null result, not an error.
-            if (protocol is DNP3.SingleDeviceMessageProtocol)
+            if (protocol is DNP3.SingleDeviceMessageProtocol dnp3Protocol)
             {
                 try
                 {
                     channel.TryOpen();
 
-                    DNP3.DeviceParameters dnp3Parameters = ((DNP3.SingleDeviceMessageProtocol)(object)protocol).GetParameters();
+                    DNP3.DeviceParameters dnp3Parameters = dnp3Protocol.GetParameters();
                     Series5000Dnp3Device dev = Series5000Dnp3Device.GetInstance(channel, 
                         dnp3Parameters.SourceAddress, dnp3Parameters.DestinationAddress);
                     // The DNP3 device keeps 1 retry after the probe, and the Modbus device keeps
@@ -638,13 +638,13 @@ namespace DortaRia
                     return null;
                 }
             }
-            else if (protocol is ModbusRTU.SingleDeviceMessageProtocol)
+            else if (protocol is ModbusRTU.SingleDeviceMessageProtocol modbusProtocol)
             {
                 try
                 {
                     channel.TryOpen();
 
-                    ModbusRTU.DeviceParameters modbusParameters = ((ModbusRTU.SingleDeviceMessageProtocol)(object)protocol).GetParameters();
+                    ModbusRTU.DeviceParameters modbusParameters = modbusProtocol.GetParameters();
                     Series5000ModbusDevice dev = Series5000ModbusDevice.GetInstance(channel, modbusParameters.Address);
                     dev.SetMaxRetries(0);
                     await dev.GetStatus();

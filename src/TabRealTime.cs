@@ -82,9 +82,9 @@ namespace DortaRia
 
             // Only top-level controls are toggled. Controls inside the panels follow their
             // parent's Enabled state.
-            foreach (var controlObject in Controls)
+            foreach (Control control in Controls)
             {
-                ((Control)controlObject).Enabled = true;
+                control.Enabled = true;
             }
 
             // Stays off until a live log has actually started.
@@ -125,9 +125,9 @@ namespace DortaRia
             // Reference comparison. Disconnect notices for other devices leave this tab untouched.
             if (_currentDevice == device) // (the tab being disposed has a disconnected device)
             {
-                foreach (var controlObject in Controls)
+                foreach (Control control in Controls)
                 {
-                    ((Control)controlObject).Enabled = false;
+                    control.Enabled = false;
                 }
                 Gen5PlusPanel.Visible = false;
                 EnableLiveCaptureButton.Enabled = false;

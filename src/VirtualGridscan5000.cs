@@ -167,19 +167,19 @@ namespace DortaRia
 
             if (e is IllegalModbusFunctionException)
             {
-                this.exceptionResponseBytes[2] = (byte)0x01;
+                this.exceptionResponseBytes[2] = 0x01;
             }
             else if (e is IllegalModbusDataAddressException)
             {
-                this.exceptionResponseBytes[2] = (byte)0x02;
+                this.exceptionResponseBytes[2] = 0x02;
             }
             else if (e is IllegalModbusDataValueException)
             {
-                this.exceptionResponseBytes[2] = (byte)0x03;
+                this.exceptionResponseBytes[2] = 0x03;
             }
             else
             {
-                this.exceptionResponseBytes[2] = (byte)0x04; // any other exception -> "Slave device failure" modbus exception code
+                this.exceptionResponseBytes[2] = 0x04; // any other exception -> "Slave device failure" modbus exception code
             }
 
 
@@ -307,7 +307,7 @@ namespace DortaRia
                     break;
                 }
 
-                int nextAddr = (int)field.Address + field.Length();
+                int nextAddr = field.Address + field.Length();
 
                 field = this.MatchRegister((UInt16)nextAddr);
             }
@@ -359,7 +359,7 @@ namespace DortaRia
                     break;
                 }
 
-                int nextAddr = (int)field.Address + field.Length();
+                int nextAddr = field.Address + field.Length();
 
                 field = this.MatchRegister((UInt16)nextAddr);
             }

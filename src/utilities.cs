@@ -109,7 +109,7 @@ namespace DortaRia
             {
                 renderAction = () =>
                 {
-                    control.Value = (decimal)processor(response.getData());
+                    control.Value = processor(response.getData());
                 };
             }
             else
@@ -120,7 +120,7 @@ namespace DortaRia
                     renderAction = () =>
                     {
                         ushort hiLo = HiLoBytesToUInt16(response.getData(), 0);
-                        control.Value = (decimal)hiLo;
+                        control.Value = hiLo;
                     };
                 }
 
@@ -129,7 +129,7 @@ namespace DortaRia
                     renderAction = () =>
                     {
                         uint hiLo = HiLoWordsToUInt32(response.getData(), 0);
-                        control.Value = (decimal)hiLo;
+                        control.Value = hiLo;
                     };
                 }
             }
@@ -168,7 +168,7 @@ namespace DortaRia
                     renderAction = () =>
                     {
                         ushort hiLo = HiLoBytesToUInt16(response.getData(), 0);
-                        control.SelectedIndex = (int)hiLo;
+                        control.SelectedIndex = hiLo;
                     };
                 }
 
