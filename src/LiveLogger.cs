@@ -83,7 +83,6 @@ namespace DortaRia
 
             // Stays false after the first session, so later rows use the per-value cache windows.
             var useAnyCache = false;
-            uint cacheWindowValueToUse;
 
             // get ready for session data
             try
@@ -92,11 +91,11 @@ namespace DortaRia
                 // call tries again.
                 if (_unitCaptureStart == null)
                 {
-                    Series5000.DeviceDateTime t = await _device.GetDeviceTime();
+                    Series5000.DeviceDateTime deviceTime = await _device.GetDeviceTime();
                     // The host time is taken after the device reply returns, so the link delay
                     // sits between the two start stamps.
                     _hostCaptureStart = DateTime.Now;
-                    _unitCaptureStart = t.ToDateTime();
+                    _unitCaptureStart = deviceTime.ToDateTime();
                     _knownValues["HostCaptureStart"] = _hostCaptureStart.Value.DateToLongCsvFormat();
                     _knownValues["UnitCaptureStart"] = _unitCaptureStart.Value.DateToLongCsvFormat();
 
@@ -113,8 +112,7 @@ namespace DortaRia
             try
             {
                 // Allows a value up to 5000 cache units old on later rows.
-                cacheWindowValueToUse = 5000;
-                _knownValues["HydrogenPpm"] = string.Empty + (await _device.GetHydrogenPpm(CacheWindow(useAnyCache, cacheWindowValueToUse)));
+                _knownValues["HydrogenPpm"] = string.Empty + (await _device.GetHydrogenPpm(CacheWindow(useAnyCache, 5000)));
             }
             catch (Exception ex)
             {
@@ -123,8 +121,7 @@ namespace DortaRia
 
             try
             {
-                cacheWindowValueToUse = 5000;
-                _knownValues["LiquidTemperature"] = string.Empty + Series5000.TemperatureToDouble(await _device.GetOilTemperature(CacheWindow(useAnyCache, cacheWindowValueToUse)));
+                _knownValues["LiquidTemperature"] = string.Empty + Series5000.TemperatureToDouble(await _device.GetOilTemperature(CacheWindow(useAnyCache, 5000)));
             }
             catch (Exception ex)
             {
@@ -181,8 +178,7 @@ namespace DortaRia
             try
             {
                 // The calibration date changes rarely, so a longer 30000 window is used.
-                cacheWindowValueToUse = 30000;
-                _knownValues["DissolvedGasCalibrationDate"] = string.Empty + await _device.GetDgaCalibrationDate(CacheWindow(useAnyCache, cacheWindowValueToUse));
+                _knownValues["DissolvedGasCalibrationDate"] = string.Empty + await _device.GetDgaCalibrationDate(CacheWindow(useAnyCache, 30000));
             }
             catch (Exception ex)
             {
@@ -198,12 +194,9 @@ namespace DortaRia
                 _log.Error("Error obtaining FirmwareRevision value.", ex);
             }
 
-            Series5000.Status s;
             try
             {
-                cacheWindowValueToUse = 5000;
-                s = await _device.GetStatus(CacheWindow(useAnyCache, cacheWindowValueToUse));
-                _knownValues["Status"] = s.ToString();
+                _knownValues["Status"] = (await _device.GetStatus(CacheWindow(useAnyCache, 5000))).ToString();
             }
             catch (Exception ex)
             {
@@ -215,10 +208,7 @@ namespace DortaRia
 
             try
             {
-                Series5000.ErrorStatus es;
-                cacheWindowValueToUse = 5000;
-                es = await _device.GetErrorStatus(CacheWindow(useAnyCache, cacheWindowValueToUse));
-                _knownValues["ErrorStatus"] = es.ToString();
+                _knownValues["ErrorStatus"] = (await _device.GetErrorStatus(CacheWindow(useAnyCache, 5000))).ToString();
             }
             catch (Exception ex)
             {
@@ -228,10 +218,7 @@ namespace DortaRia
 
             try
             {
-                OilTypeSelection s1;
-                cacheWindowValueToUse = 5000;
-                s1 = await _device.GetSelectedOilType(CacheWindow(useAnyCache, cacheWindowValueToUse));
-                _knownValues["LiquidType"] = s1.Text;
+                _knownValues["LiquidType"] = (await _device.GetSelectedOilType(CacheWindow(useAnyCache, 5000))).Text;
             }
             catch (Exception ex)
             {
@@ -240,8 +227,7 @@ namespace DortaRia
 
             try
             {
-                cacheWindowValueToUse = 5000;
-                var mode = await _device.GetOperatingMode(CacheWindow(useAnyCache, cacheWindowValueToUse));
+                var mode = await _device.GetOperatingMode(CacheWindow(useAnyCache, 5000));
                 if (mode == OperatingMode.Field)
                 {
                     _knownValues["OperatingMode"] = "Field";
@@ -275,10 +261,7 @@ namespace DortaRia
 
             try
             {
-                BaudRate t;
-                cacheWindowValueToUse = 5000;
-                t = await _device.GetBaudRate(CacheWindow(useAnyCache, cacheWindowValueToUse));
-                _knownValues["BaudRate"] = string.Empty + t.Rate;
+                _knownValues["BaudRate"] = string.Empty + (await _device.GetBaudRate(CacheWindow(useAnyCache, 5000))).Rate;
             }
             catch (Exception ex)
             {
@@ -287,14 +270,12 @@ namespace DortaRia
 
             try
             {
-                Series5000.EParityStopBits t;
-                cacheWindowValueToUse = 5000;
-                t = await _device.GetParityStopBits(CacheWindow(useAnyCache, cacheWindowValueToUse));
-                if (t == Series5000.EParityStopBits.BITS_8N1 || t == Series5000.EParityStopBits.BITS_8N2)
+                Series5000.EParityStopBits parityStopBits = await _device.GetParityStopBits(CacheWindow(useAnyCache, 5000));
+                if (parityStopBits == Series5000.EParityStopBits.BITS_8N1 || parityStopBits == Series5000.EParityStopBits.BITS_8N2)
                 {
                     _knownValues["ParityBit"] = "None";
                 }
-                else if (t == Series5000.EParityStopBits.BITS_8E1 || t == Series5000.EParityStopBits.BITS_8E2)
+                else if (parityStopBits == Series5000.EParityStopBits.BITS_8E1 || parityStopBits == Series5000.EParityStopBits.BITS_8E2)
                 {
                     _knownValues["ParityBit"] = "Even";
                 }
@@ -305,7 +286,7 @@ namespace DortaRia
                     _knownValues["ParityBit"] = "Odd";
                 }
 
-                if (t == Series5000.EParityStopBits.BITS_8E1 || t == Series5000.EParityStopBits.BITS_8N1 || t == Series5000.EParityStopBits.BITS_8O1)
+                if (parityStopBits == Series5000.EParityStopBits.BITS_8E1 || parityStopBits == Series5000.EParityStopBits.BITS_8N1 || parityStopBits == Series5000.EParityStopBits.BITS_8O1)
                 {
                     _knownValues["StopBits"] = "1";
                 }
@@ -321,8 +302,7 @@ namespace DortaRia
 
             try
             {
-                cacheWindowValueToUse = 5000;
-                _knownValues["Owner"] = await _device.GetOwnerName(CacheWindow(useAnyCache, cacheWindowValueToUse));
+                _knownValues["Owner"] = await _device.GetOwnerName(CacheWindow(useAnyCache, 5000));
             }
             catch (Exception ex)
             {
@@ -331,8 +311,7 @@ namespace DortaRia
 
             try
             {
-                cacheWindowValueToUse = 5000;
-                _knownValues["Substation"] = await _device.GetSubstationName(CacheWindow(useAnyCache, cacheWindowValueToUse));
+                _knownValues["Substation"] = await _device.GetSubstationName(CacheWindow(useAnyCache, 5000));
             }
             catch (Exception ex)
             {
@@ -341,8 +320,7 @@ namespace DortaRia
 
             try
             {
-                cacheWindowValueToUse = 5000;
-                _knownValues["Transformer"] = await _device.GetTransformerName(CacheWindow(useAnyCache, cacheWindowValueToUse));
+                _knownValues["Transformer"] = await _device.GetTransformerName(CacheWindow(useAnyCache, 5000));
             }
             catch (Exception ex)
             {
@@ -353,18 +331,14 @@ namespace DortaRia
             {
                 if (_device is ModbusRTU.IDevice)
                 {
-                    double r;
-                    cacheWindowValueToUse = 5000;
                     // Modbus reports moisture in tenths of a percent. For example, 123 is written
                     // as 12.3. DNP3 values are written as read.
-                    r = (await _device.GetMoisturePercent(CacheWindow(useAnyCache, cacheWindowValueToUse))) / 10.0;
-                    _knownValues["MoistureRH"] = string.Empty + r;
+                    _knownValues["MoistureRH"] = string.Empty + (await _device.GetMoisturePercent(CacheWindow(useAnyCache, 5000))) / 10.0;
                 }
 
                 if (_device is DNP3.IDevice)
                 {
-                    cacheWindowValueToUse = 5000;
-                    _knownValues["MoistureRH"] = string.Empty + await _device.GetMoisturePercent(CacheWindow(useAnyCache, cacheWindowValueToUse));
+                    _knownValues["MoistureRH"] = string.Empty + await _device.GetMoisturePercent(CacheWindow(useAnyCache, 5000));
                 }
             }
             catch (Exception ex)
@@ -376,18 +350,14 @@ namespace DortaRia
             {
                 if (_device is ModbusRTU.IDevice)
                 {
-                    double t;
-                    cacheWindowValueToUse = 5000;
                     // Modbus pressure is scaled by 10 and rounded to two places. For example,
                     // 101.3 becomes 1013.
-                    t = (await _device.GetPressure(CacheWindow(useAnyCache, cacheWindowValueToUse))) * 10.0;
-                    _knownValues["Pressure"] = string.Empty + Math.Round(t, 2);
+                    _knownValues["Pressure"] = string.Empty + Math.Round((await _device.GetPressure(CacheWindow(useAnyCache, 5000))) * 10.0, 2);
                 }
 
                 if (_device is DNP3.IDevice)
                 {
-                    cacheWindowValueToUse = 5000;
-                    _knownValues["Pressure"] = string.Empty + await _device.GetPressure(CacheWindow(useAnyCache, cacheWindowValueToUse));
+                    _knownValues["Pressure"] = string.Empty + await _device.GetPressure(CacheWindow(useAnyCache, 5000));
                 }
             }
             catch (Exception ex)

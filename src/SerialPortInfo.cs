@@ -63,9 +63,7 @@ namespace DortaRia
                         caption = s;
                     }
 
-                    var info = new SerialPortInfo(name, caption);
-
-                    portList.Add(info);
+                    portList.Add(new SerialPortInfo(name, caption));
                 }
 
                 log.Info("Found COM ports:");

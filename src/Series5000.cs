@@ -133,10 +133,7 @@ namespace DortaRia
             /// </summary>
             public string ToDateString()
             {
-                var p = string.Empty;
-                p = p + day.ToString() + "/" + month.ToString() + "/" + (year + 2000).ToString();
-
-                return p;
+                return day.ToString() + "/" + month.ToString() + "/" + (year + 2000).ToString();
             }
 
             /// <summary>
@@ -144,10 +141,7 @@ namespace DortaRia
             /// </summary>
             public string ToTimeStringShort()
             {
-                var p = string.Empty;
-                p = p + hour.ToString() + ":" + minute.ToString();
-
-                return p;
+                return hour.ToString() + ":" + minute.ToString();
             }
 
             /// <summary>
@@ -156,8 +150,7 @@ namespace DortaRia
             /// </summary>
             public DateTime ToDateTime()
             {
-                var p = new DateTime(year + 2000, month, day, hour, minute, second, millisecond, DateTimeKind.Utc);
-                return p;
+                return new DateTime(year + 2000, month, day, hour, minute, second, millisecond, DateTimeKind.Utc);
             }
         }
 

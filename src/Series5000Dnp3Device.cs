@@ -645,11 +645,9 @@ namespace DortaRia
         {
             try
             {
-                uint? cacheMs = null;
-
                 // Any state other than Null means an edit channel is already open. It is aborted
                 // first, so that OpenEdit below starts from a closed channel.
-                if (await GetCustomOilOperationState(cacheMs) != OilTypeOperation.Null)
+                if (await GetCustomOilOperationState() != OilTypeOperation.Null)
                 {
                     int tries = 0;
                     // Allows at most two abort attempts. If the edit channel is still open after
@@ -663,8 +661,7 @@ namespace DortaRia
                         await Write(F_CustomOilOperation, (UInt16)OilTypeOperation.AbortEdit);
 
                         // Validate correct state
-                        cacheMs = null;
-                        if (await GetCustomOilOperationState(cacheMs) == OilTypeOperation.Null)
+                        if (await GetCustomOilOperationState() == OilTypeOperation.Null)
                         {
                             break;
                         }
@@ -708,11 +705,9 @@ namespace DortaRia
         {
             try
             {
-                var result1 = await Read(F_SourceAddress);
-                int source = result1;
+                int source = await Read(F_SourceAddress);
 
-                var result2 = await Read(F_DestinationAddress);
-                int dest = result2;
+                int dest = await Read(F_DestinationAddress);
 
                 // Notifies listeners of the apply point with 0, so Dnp3Parameters listeners
                 // re-read the addresses just fetched without anything being written to the device.
@@ -768,12 +763,9 @@ namespace DortaRia
                 {
                     // cacheMs 0 forces fresh reads, because an apply change means the cached
                     // addresses may be stale.
-                    var destResult = await ReadOrCached(F_DestinationAddress, 0);
+                    int dest = await ReadOrCached(F_DestinationAddress, 0);
 
-                    var sourceResult = await ReadOrCached(F_SourceAddress, 0);
-
-                    int dest = destResult;
-                    int source = sourceResult;
+                    int source = await ReadOrCached(F_SourceAddress, 0);
 
                     callback(o, new DeviceParameters(source: (UInt16)source, destination: (UInt16)dest));
                 }
@@ -819,7 +811,6 @@ namespace DortaRia
             else
             {
                 EParityStopBits psb = (EParityStopBits)requestParityStopBits;
-                BaudRate pbr = (BaudRate)baud;
 
                 
                 long? pmsSince = SinceCached(F_ParityStopBits);
@@ -828,7 +819,7 @@ namespace DortaRia
                 // The baud rate is written when nothing is cached for it yet, or when the cached
                 // code differs from the requested one. A cached value that cannot be read back as
                 // UInt16 counts as no change.
-                bool bUpdateBaudRate = bmsSince == null || (bmsSince != null && TryGetCachedValue(F_BaudRate, out UInt16 currentBaudRate) && currentBaudRate != (UInt16)pbr);
+                bool bUpdateBaudRate = bmsSince == null || (bmsSince != null && TryGetCachedValue(F_BaudRate, out UInt16 currentBaudRate) && currentBaudRate != (UInt16)baud);
                 // Same rule for parity/stop bits: write when uncached, or when the cached code
                 // differs from the request.
                 bool bUpdatePSB = pmsSince == null || (pmsSince != null && TryGetCachedValue(F_ParityStopBits, out UInt16 currentPsb) && currentPsb != (UInt16)psb);
@@ -846,7 +837,7 @@ namespace DortaRia
                         }
 
                         // Write the new baud rate code to the device, and update the device communication parameters to match it upon receipt of the response to the baud rate change
-                        await Write(F_BaudRate, (UInt16)pbr, null, async (res, ch) =>
+                        await Write(F_BaudRate, (UInt16)baud, null, async (res, ch) =>
                         {
                             Console.WriteLine("Post response action");
                             if (res != null)
@@ -871,7 +862,7 @@ namespace DortaRia
                                             // Builds the new serial settings from the requested
                                             // baud and parity/stop code, keeping every other field
                                             // of the current connection parameters.
-                                            ptc.SetConnectionParameters(EBaudRateMethods.ToParams(pbr, psb, ptc.GetConnectionParameters()));
+                                            ptc.SetConnectionParameters(EBaudRateMethods.ToParams(baud, psb, ptc.GetConnectionParameters()));
                                             if (ptc.TryOpen())
                                             {
                                                 Console.WriteLine("Successfully re-opened serial port");

@@ -228,8 +228,7 @@ namespace DortaRia
         {
             try
             {
-                var status = await ReadOrCached(F_Status, cacheMs);
-                return status;
+                return await ReadOrCached(F_Status, cacheMs);
             }
             catch (Exception e)
             {
@@ -464,8 +463,7 @@ namespace DortaRia
         public int[] SupportedBaudRates()
         {
             // A copy is returned so that callers cannot modify the shared BAUD_RATES array.
-            int[] _clone = (int[])BAUD_RATES.Clone();
-            return _clone;
+            return (int[])BAUD_RATES.Clone();
         }
         public async Task<SerialConnectionParameters> GetSerialConnectionParameters()
         {
@@ -585,8 +583,7 @@ namespace DortaRia
                 {
                     // The cast to byte keeps only the low 8 bits of the register, e.g. 300 becomes
                     // 44. The range check done in GetModbusParameters is not applied here.
-                    DeviceParameters parameters = new DeviceParameters((byte)address);
-                    callback.Invoke(sender, parameters);
+                    callback.Invoke(sender, new DeviceParameters((byte)address));
                 },
                 bFireWithLastCached: false);
         }

@@ -451,7 +451,7 @@ namespace DortaRia
             {
                 // The result is not used here. The pickers are updated through the DeviceTime
                 // listener registered in OnConnected.
-                var currentTime = await _currentDevice.GetDeviceTime(); 
+                await _currentDevice.GetDeviceTime();
             }
             catch (Exception ex)
             {

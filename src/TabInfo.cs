@@ -352,28 +352,15 @@ namespace DortaRia
                 csvState.Status                        = Utilities.ProcessCsvString((await _currentDevice.GetStatus(10000)).ToString());
                 csvState.ErrorStatus                   = Utilities.ProcessCsvString((await _currentDevice.GetErrorStatus(10000)).ToString());
 
-                var csvClock = (await _currentDevice.GetDeviceTime()).ToDateTime();
-                csvState.DeviceClock                   = csvClock.ToString();
-
-                var csvOilType = (await _currentDevice.GetSelectedOilType(0));
                 // Oil type, operating mode, baud rate and clock are stored as received, without
                 // ProcessCsvString. The names are free text, so they go through it.
-                csvState.OilType                       = csvOilType.Text;
-
-                var csvOperatingMode = (await _currentDevice.GetOperatingMode(0));
-                csvState.OperatingMode                 = csvOperatingMode.Name;
-
-                var csvOwner        = (await _currentDevice.GetOwnerName(0));
-                csvState.Owner                         = Utilities.ProcessCsvString(csvOwner);
-
-                var csvSubstation   = (await _currentDevice.GetSubstationName(0));
-                csvState.Substation                    = Utilities.ProcessCsvString(csvSubstation);
-
-                var csvTransformer  = (await _currentDevice.GetTransformerName(0));
-                csvState.Transformer                   = Utilities.ProcessCsvString(csvTransformer);
-
-                var csvBaudRate     = (await _currentDevice.GetBaudRate(0));
-                csvState.BaudRate                      = csvBaudRate.Rate.ToString();
+                csvState.DeviceClock                   = (await _currentDevice.GetDeviceTime()).ToDateTime().ToString();
+                csvState.OilType                       = (await _currentDevice.GetSelectedOilType(0)).Text;
+                csvState.OperatingMode                 = (await _currentDevice.GetOperatingMode(0)).Name;
+                csvState.Owner                         = Utilities.ProcessCsvString(await _currentDevice.GetOwnerName(0));
+                csvState.Substation                    = Utilities.ProcessCsvString(await _currentDevice.GetSubstationName(0));
+                csvState.Transformer                   = Utilities.ProcessCsvString(await _currentDevice.GetTransformerName(0));
+                csvState.BaudRate                      = (await _currentDevice.GetBaudRate(0)).Rate.ToString();
 
                 // Only Modbus RTU devices have an address. For other devices the property stays
                 // null, which the ToString concatenation writes as an empty value.

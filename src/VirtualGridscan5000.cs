@@ -212,15 +212,7 @@ namespace DortaRia
         {
             try
             {
-                Request request;
-                if (offset == 0 && length == requestBytes.Length)
-                {
-                    request = Request.FromByteArray(requestBytes);
-                }
-                else
-                {
-                    request = Request.FromByteArray(requestBytes);
-                }
+                Request request = Request.FromByteArray(requestBytes);
 
                 try
                 {
@@ -498,9 +490,7 @@ namespace DortaRia
 
         private void RH_SystemTime(byte[] target, int offset)
         {
-            Series5000.DeviceDateTime ddt = new Series5000.DeviceDateTime(DateTime.Now);
-
-            Array.Copy(ddt.ToBytes(), 0, target, offset, 8);
+            Array.Copy(new Series5000.DeviceDateTime(DateTime.Now).ToBytes(), 0, target, offset, 8);
         }
 
         private void RH_Model(byte[] target, int offset)
@@ -591,13 +581,9 @@ namespace DortaRia
 
         private void WH_EnableDnp3(byte[] source, int offset)
         {
-            byte[] key = new byte[2];
-            key[0] = source[offset];
-            key[1] = source[offset + 1];
-
             // A key that does not match the one last given out is rejected with exception code
             // 0x03.
-            if(this.mCurrentDnp3Key != ModbusRTU.HiLoBytesToUInt16(key, 0))
+            if(this.mCurrentDnp3Key != ModbusRTU.HiLoBytesToUInt16(source, offset))
             {
                 throw new IllegalModbusDataValueException();
             }
@@ -611,9 +597,7 @@ namespace DortaRia
         /// </summary>
         private double CurrentMs()
         {
-            var n = DateTime.Now;
-            n = n.ToUniversalTime();
-            return n.Subtract(this.EPOCH).TotalMilliseconds;
+            return DateTime.Now.ToUniversalTime().Subtract(this.EPOCH).TotalMilliseconds;
         }
     }
 }
