@@ -34,11 +34,11 @@ namespace DortaRia {
         }
 
         public override int MaxTimeout() {
-            return 10000;
+            return Series5000.MASTER_TIMEOUT_MS;
         }
 
         public override int ExpectedResponseTime() {
-            return 2500;
+            return Series5000.UNRESPONSIVE_THRESHOLD_MS;
         }
 
 

@@ -638,7 +638,7 @@ namespace DortaRia
 
         private void U_OilTypeSelect_SelectedIndexChanged(object sender, EventArgs e)
         {
-            if (OilTypeComboBox.SelectedIndex == 3)
+            if (OilTypeComboBox.SelectedIndex == CUSTOM_OIL_INDEX)
             {
                 CustomOilPanelLabel.Enabled = true;
                 CustomOilPanel.Enabled = true;
@@ -825,8 +825,7 @@ namespace DortaRia
                 {
                     using (FileStream fileStream = (FileStream)saveFileDialog.OpenFile())
                     {
-                        // The entry is named CONFIG_FILENAME.CONFIG_EXT. Loading looks for
-                        // "device.cfg", so these constants and that name must agree.
+                        // The entry is named CONFIG_FILENAME.CONFIG_EXT, the name loading looks for.
                         Utilities.WriteZippedEncryptedStruct(fileStream, CONFIG_FILENAME, CONFIG_EXT, GetCurrentConfiguration(), AES_KEY);
                     }
                 }
@@ -935,7 +934,7 @@ namespace DortaRia
                     {
                         // Left null when the stream cannot be read or the helper rejects the
                         // content. This then leads to the invalid-file message.
-                        deviceConfiguration = Utilities.TryReadZippedEncryptedStruct<DeviceConfiguration>(fileStream, "device.cfg", AES_KEY);
+                        deviceConfiguration = Utilities.TryReadZippedEncryptedStruct<DeviceConfiguration>(fileStream, CONFIG_FILENAME + "." + CONFIG_EXT, AES_KEY);
                     }
                 }
 
