@@ -18,7 +18,7 @@ namespace DortaRia
     public class Series5000Dnp3Device : Series5000BaseDevice<Field>, IGridscanDevice, ISerialDevice, DNP3.IDevice
     {
 #pragma warning disable IDE1006 // Naming Styles
-        new private static readonly ILog _log = LogManager.GetLogger("Series5000Dnp3Device");
+        private static readonly ILog _log = LogManager.GetLogger("Series5000Dnp3Device");
 #pragma warning restore IDE1006 // Naming Styles
         #region Transmissions Reads/Writes
         // Transmission-based fields - ENHANCED APP LAYER
