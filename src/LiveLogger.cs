@@ -375,8 +375,10 @@ namespace DortaRia
             }
             catch (Exception ex)
             {
-                // Write errors go only to the console, not to log4net.
+                // Write errors are printed and passed to the caller, so a file that cannot be
+                // written is not taken for a running log.
                 Console.WriteLine(ex.Message);
+                throw;
             }
             finally
             {

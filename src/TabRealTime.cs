@@ -480,7 +480,15 @@ namespace DortaRia
             }
             else if (!_liveLogger.IsWritingEntry())
             {
-                await _liveLogger.WriteEntry();
+                try
+                {
+                    await _liveLogger.WriteEntry();
+                }
+                catch (Exception ex)
+                {
+                    // That row is lost; the next tick writes again.
+                    _log.Error("Error writing live log entry.", ex);
+                }
             }
         }
 
