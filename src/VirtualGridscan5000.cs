@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using static DortaRia.ModbusRTU;
 
 namespace DortaRia
@@ -206,12 +207,13 @@ namespace DortaRia
 
         /// <summary>
         /// Any failure, including a request that cannot be parsed, returns the exception reply
-        /// instead of throwing to the caller. offset and length are not used when parsing.
+        /// instead of throwing to the caller. Only the length bytes from offset are parsed.
         /// </summary>
         public override byte[] Respond(byte[] requestBytes, int offset, int length)
         {
             try
             {
+                requestBytes = new ArraySegment<byte>(requestBytes, offset, length).ToArray();
                 Request request = Request.FromByteArray(requestBytes);
 
                 try

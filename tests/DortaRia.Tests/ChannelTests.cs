@@ -37,9 +37,13 @@ namespace DortaRia.Tests
             var recorder = new RecordingGridscan();
             var frame = new byte[] { 0xFF, 1, 3, 0, 111, 0, 1 };
 
-            await new VirtualChannel(recorder).Write(frame, 1);
+            var channel = new VirtualChannel(recorder);
+            await channel.Write(frame, 1);
 
             Assert.Equal(frame.Skip(1), recorder.Requests.Single());
+            var reply = new byte[7];
+            channel.Read(reply, 0, reply.Length);
+            Assert.Equal(3, reply[1]);
         }
 
         [Fact]
