@@ -109,6 +109,7 @@ namespace DortaRia
             this.AddField(Series5000ModbusDevice.F_FirmwareRevision);
             this.AddField(Series5000ModbusDevice.F_Status);
             this.AddField(Series5000ModbusDevice.F_ErrorStatus);
+            this.AddField(Series5000ModbusDevice.F_CustomOilOperation);
             this.AddField(Series5000ModbusDevice.F_CustomOilName);
             this.AddField(Series5000ModbusDevice.F_OstwaldSlopeM);
             this.AddField(Series5000ModbusDevice.F_OstwaldOffsetB);

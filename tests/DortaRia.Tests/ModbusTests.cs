@@ -79,6 +79,10 @@ namespace DortaRia.Tests
             Assert.Equal(Hex("01 10 00 C9 00 0A 14 4F 77 6E 65 72 00"), recorder.Requests[0].Take(13));
             Assert.Equal(Hex("01 10 00 AF 00 04 08 03 18 0E 07 1E 05 01 F4"), recorder.Requests[1].Take(15));
             Assert.Equal(Hex("01 06 00 96 00 05"), recorder.Requests[2].Take(6));
+
+            var demo = new RecordingGridscan();
+            await Demo(demo).SetCustomOilConfiguration("Blend", 1.5f, 0.25f);
+            Assert.Equal(Hex("01 06 00 94 00 02"), demo.Requests.Last().Take(6));
         }
 
         [Fact]
