@@ -597,9 +597,9 @@ namespace DortaRia
                 // Switch to the desired protocol.
                 if (protocolKeyType == typeof(DNP3))
                 {
-                    // A read of register 200 is the request that makes the device switch to DNP3,
-                    // even though no value is written.
-                    await Read(F_SwitchProtocol_Dnp3);
+                    // A read of register 200 gives a key; writing that key back makes the device
+                    // switch to DNP3.
+                    await Write(F_SwitchProtocol_Dnp3, await Read(F_SwitchProtocol_Dnp3));
 
                     // After the switch this Modbus driver no longer applies to the device and is
                     // disposed; callers must not use this instance afterwards.

@@ -86,6 +86,17 @@ namespace DortaRia.Tests
         }
 
         [Fact]
+        public async Task SwitchToDnp3WritesBackTheKeyItRead()
+        {
+            var recorder = new RecordingGridscan();
+
+            Assert.True(await Demo(recorder).SwitchToProtocol(typeof(DNP3)));
+
+            Assert.Equal(Hex("01 03 00 C8 00 01"), recorder.Requests[0].Take(6));
+            Assert.Equal(Hex("01 06 00 C8"), recorder.Requests[1].Take(4));
+        }
+
+        [Fact]
         public async Task PressureUnitIsWrittenToItsRegister()
         {
             var recorder = new RecordingGridscan();
