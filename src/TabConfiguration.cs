@@ -844,10 +844,10 @@ namespace DortaRia
             configuration.Owner = OwnerTextBox.Text;
             configuration.Substation = SubstationTextBox.Text;
             configuration.Transformer = TransformerTextBox.Text;
-            configuration.BaudRate = 9600;
+            configuration.BaudRate = 0;
 
             // The index must follow the order of the combo box items. With no selection (-1), the
-            // rate stays 9600.
+            // rate stays 0, which is no baud rate, so no rate is written back to the device.
             switch (BaudRateComboBox.SelectedIndex)
             {
                 case 0:
