@@ -829,7 +829,7 @@ namespace DortaRia
                         Utilities.WriteZippedEncryptedStruct(fileStream, CONFIG_FILENAME, CONFIG_EXT, GetCurrentConfiguration(), AES_KEY);
                     }
                 }
-                catch (IOException error)
+                catch (Exception error)
                 {
                     _log.Error(MethodBase.GetCurrentMethod().Name, error);
                 }
