@@ -945,6 +945,8 @@ namespace DortaRia
                     // A loaded file applies everything, including custom oil and connection
                     // parameters, whatever oil type is currently selected.
                     await ApplyConfiguration((DeviceConfiguration)deviceConfiguration);
+                    // The page shows what the device now holds, not the values from before the load.
+                    await RefreshFromDevice();
 
                     EndApplyAction();
                 }
