@@ -394,11 +394,11 @@ namespace DortaRia
         }
 
         /// <summary>
-        /// Returns a zero window when forceRefetch is true, and the given window otherwise.
+        /// Returns a zero window when useAnyCache is true, and the given window otherwise.
         /// </summary>
-        private uint CacheWindow(bool forceRefetch, uint cacheWindowValueToUse)
+        private uint CacheWindow(bool useAnyCache, uint cacheWindowValueToUse)
         {
-            return forceRefetch ? 0 : cacheWindowValueToUse;
+            return useAnyCache ? 0 : cacheWindowValueToUse;
         }
     }
 }

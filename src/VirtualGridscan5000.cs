@@ -377,12 +377,12 @@ namespace DortaRia
 
             if ( (currentMs - t_lastHydrogenPPM) > HYDROGEN_PPM_STEP_TIME)
             {
-                double valStep = this.lastHydrogenPPM - TARGET_HYDROGEN_PPM;
+                double deviation = this.lastHydrogenPPM - TARGET_HYDROGEN_PPM;
                 // Gives 0 at the target and approaches 1 as the distance grows, using a scale of
                 // 1500. For example, 100 ppm away gives 1 - 1/(1 + 10000/1500), about 0.87.
-                double factor = 1 - (1 / (1 + ((valStep*valStep) / (2*TARGET_HYDROGEN_PPM/4))));
+                double factor = 1 - (1 / (1 + ((deviation*deviation) / (2*TARGET_HYDROGEN_PPM/4))));
 
-                if(valStep > 0)
+                if(deviation > 0)
                 {
                     factor *= -1;
                 }
@@ -419,12 +419,12 @@ namespace DortaRia
 
             if ((currentMs - t_lastOilTemp) > OIL_TEMP_STEP_TIME)
             {
-                double valStep = this.lastOilTemp - TARGET_OIL_TEMP;
+                double deviation = this.lastOilTemp - TARGET_OIL_TEMP;
                 // The oil factor uses a scale of 300. For example, 10 degrees away gives 1 - 1/(1
                 // + 100/300) = 0.25.
-                double factor = 1 - (1 / (1 + ((valStep * valStep) / (1.5 * 200))));
+                double factor = 1 - (1 / (1 + ((deviation * deviation) / (1.5 * 200))));
 
-                if (valStep > 0)
+                if (deviation > 0)
                 {
                     factor *= -1;
                 }
