@@ -157,9 +157,8 @@ namespace DortaRia {
         }
 
         protected void CallIfTypeMatch<T>(Action<object, T> a, object o) {
-            if (o is T) {
-                var retFormatted = (T)o;
-                a(this, retFormatted);
+            if (o is T value) {
+                a(this, value);
             }
         }
 

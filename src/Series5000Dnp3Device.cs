@@ -494,9 +494,9 @@ namespace DortaRia
             {
                 System.Console.WriteLine("Trying to set device clock to: " + time.ToDateTime().ToString());
 
-                // The cast uses the DateTime's Kind. An Unspecified or Local time is taken as
+                // The conversion uses the DateTime's Kind. An Unspecified or Local time is taken as
                 // local time, so the resulting Unix timestamp depends on the PC's time zone.
-                DateTimeOffset dto = (DateTimeOffset)time.ToDateTime();
+                DateTimeOffset dto = time.ToDateTime();
 
                 System.Console.WriteLine("DateTimeOffset -> " + dto.ToString());
 

@@ -327,7 +327,7 @@ namespace DortaRia
 
             // Values with no matching PressureUnit are ignored, so the label keeps its previous
             // text.
-            if (SmartEnum<PressureUnit, int>.TryFromValue((int)unit, out var result))
+            if (SmartEnum<PressureUnit, int>.TryFromValue(unit, out var result))
             {
                 PressureUnitsLabel.Text = result.Text;
             }

@@ -258,7 +258,7 @@ namespace GridscanStandIn
             }
             objects.AddRange(echo);
 
-            table[(group, tablePoint)] = group == 50 ? (object)((long)written - NowMs()) : written;
+            table[(group, tablePoint)] = group == 50 ? (long)written - NowMs() : written;
 
             if (group == 41 && tablePoint == 0)
             {
