@@ -81,8 +81,7 @@ namespace DortaRia {
                 _cachedValues.Remove(fieldAccessor);
             }
 
-            var val = new CachedFieldValue(value, DateTimeOffset.UtcNow.ToUnixTimeMilliseconds());
-            _cachedValues.Add(fieldAccessor, val);
+            _cachedValues.Add(fieldAccessor, new CachedFieldValue(value, DateTimeOffset.UtcNow.ToUnixTimeMilliseconds()));
         }
 
         /// <summary>

@@ -317,8 +317,7 @@ namespace DortaRia
             {
                 try
                 {
-                    var status = new Status(UInt16ToHiLoBytes(d));
-                    action(o, status);
+                    action(o, new Status(UInt16ToHiLoBytes(d)));
                 }
                 catch (Exception e)         
                 {
@@ -352,8 +351,7 @@ namespace DortaRia
             {
                 try
                 {
-                    var status = new ErrorStatus(BitConverter.GetBytes(d));
-                    action(o, status);
+                    action(o, new ErrorStatus(BitConverter.GetBytes(d)));
                 }
                 catch (Exception e)
                 {
@@ -366,8 +364,7 @@ namespace DortaRia
         #region Dates
         public async Task<DeviceDate> GetManufactureDate(uint? cacheMs = null)
         {
-            string str = await ReadOrCached(F_ManufactureDate, cacheMs);
-            var date = StringToDeviceDate(str);
+            var date = StringToDeviceDate(await ReadOrCached(F_ManufactureDate, cacheMs));
             if (date != null)
             {
                 return (DeviceDate)date;
@@ -381,8 +378,7 @@ namespace DortaRia
         public async Task<DeviceDate> GetFactoryCalibrationDate(uint? cacheMs = null)
         {
 
-            string str = await ReadOrCached(F_FactoryCalibrationDate, cacheMs);
-            var date = StringToDeviceDate(str);
+            var date = StringToDeviceDate(await ReadOrCached(F_FactoryCalibrationDate, cacheMs));
             if (date != null)
             {
                 return (DeviceDate)date;
@@ -395,8 +391,7 @@ namespace DortaRia
 
         public async Task<DeviceDate> GetDgaCalibrationDate(uint? cacheMs = null)
         {
-            string str = await ReadOrCached(F_DgaCalibrationDate, cacheMs);
-            var date = StringToDeviceDate(str);
+            var date = StringToDeviceDate(await ReadOrCached(F_DgaCalibrationDate, cacheMs));
             if (date != null)
             {
                 return (DeviceDate)date;

@@ -279,8 +279,7 @@ namespace DortaRia
             // START Get Serial Parameters
             try
             {
-                BaudRate brResult = await _currentDevice.GetBaudRate();
-                int? idx = BaudRateValueToSelectIndex(brResult);
+                int? idx = BaudRateValueToSelectIndex(await _currentDevice.GetBaudRate());
                 if (idx != null)
                 {
                     // idx is never null here, so the -1 fallback is not reached.
@@ -363,8 +362,7 @@ namespace DortaRia
 
             try
             {
-                var enumResult = await _currentDevice.GetOperatingMode();
-                OperatingModeComboBox.SelectedIndex = enumResult;
+                OperatingModeComboBox.SelectedIndex = await _currentDevice.GetOperatingMode();
             }
             catch (Exception ex)
             {
@@ -407,8 +405,7 @@ namespace DortaRia
             {
                 // The name goes into both the text box and _lastOilName, so it can be restored
                 // when the user leaves the custom oil type.
-                string customOil = _lastOilName = await _currentDevice.GetCustomOilName(cacheMs);
-                OilTypeNameTextBox.Text = customOil;
+                OilTypeNameTextBox.Text = _lastOilName = await _currentDevice.GetCustomOilName(cacheMs);
             }
             catch (Exception ex)
             {
@@ -632,8 +629,7 @@ namespace DortaRia
             // Set the device's serial connection parameters
             StopBits stopBits = Series5000.StopBitsFromEnum((Series5000.EParityStopBits)config.ParityStopBits) == 2 ? StopBits.Two : StopBits.One;
             // The first argument, null, is passed through as is.
-            SerialConnectionParameters serialConnectionParameters = new SerialConnectionParameters(null, config.BaudRate, Series5000.ParityFromEnum((Series5000.EParityStopBits)config.ParityStopBits), stopBits);
-            await _currentDevice.SetSerialConnectionParameters(serialConnectionParameters);
+            await _currentDevice.SetSerialConnectionParameters(new SerialConnectionParameters(null, config.BaudRate, Series5000.ParityFromEnum((Series5000.EParityStopBits)config.ParityStopBits), stopBits));
         }
 
         private void U_OilTypeSelect_SelectedIndexChanged(object sender, EventArgs e)

@@ -210,8 +210,7 @@ namespace DortaRia
 
             try
             {
-                DeviceDate manufactureDate = await _currentDevice.GetManufactureDate();
-                ManufactureDateTextBox.Text = manufactureDate.ToString();
+                ManufactureDateTextBox.Text = (await _currentDevice.GetManufactureDate()).ToString();
             }
             catch (Exception e)
             {
@@ -220,8 +219,7 @@ namespace DortaRia
 
             try
             {
-                DeviceDate factoryCalDate = await _currentDevice.GetFactoryCalibrationDate();
-                FactoryCalibrationDateTextBox.Text = factoryCalDate.ToString();
+                FactoryCalibrationDateTextBox.Text = (await _currentDevice.GetFactoryCalibrationDate()).ToString();
             }
             catch (Exception e)
             {
@@ -230,8 +228,7 @@ namespace DortaRia
 
             try
             {
-                DeviceDate dgaCalDate = await _currentDevice.GetDgaCalibrationDate();
-                DissolvedGasCalibrationDateTextBox.Text = dgaCalDate.ToString();
+                DissolvedGasCalibrationDateTextBox.Text = (await _currentDevice.GetDgaCalibrationDate()).ToString();
             }
             catch (Exception e)
             {
@@ -366,8 +363,7 @@ namespace DortaRia
                 // null, which the ToString concatenation writes as an empty value.
                 if (_currentDevice is ModbusRTU.IDevice mbRtuDevice)
                 {
-                    var mbAddress = await mbRtuDevice.GetModbusParameters();
-                    csvState.ModbusAddress                 = "" + mbAddress.Address;
+                    csvState.ModbusAddress                 = "" + (await mbRtuDevice.GetModbusParameters()).Address;
                 }
 
                 SaveCSV(csvState);

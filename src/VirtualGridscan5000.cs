@@ -221,8 +221,7 @@ namespace DortaRia
                 {
                     // DispatchRequest throws IllegalModbusFunctionException for a function it does
                     // not handle, which is reported as exception code 0x01.
-                    Response response = this.DispatchRequest(request);
-                    return response.ToByteArray();
+                    return this.DispatchRequest(request).ToByteArray();
                 }
                 catch (IllegalModbusFunctionException e)
                 {
@@ -568,10 +567,9 @@ namespace DortaRia
 
         private void RH_EnableDnp3(byte[] target, int offset)
         {
-            var rng = new Random();
             // The upper bound is exclusive, so the key is from 0 to 0x7FFE. WH_EnableDnp3 compares
             // against this stored key.
-            this.mCurrentDnp3Key = (UInt16)rng.Next(0, 0x7FFF);
+            this.mCurrentDnp3Key = (UInt16)new Random().Next(0, 0x7FFF);
             var key = ModbusRTU.UInt16ToHiLoBytes(this.mCurrentDnp3Key);
             target[offset + 0] = key[0];
             target[offset + 1] = key[1];
