@@ -239,7 +239,7 @@ namespace DortaRia
             catch (Exception e)
             {
                 // A request too short to hold a function is answered as a read-holding one.
-                this.GenerateExceptionResponse(e, requestBytes.Length > 1 ? requestBytes[1] : (byte)0x03);
+                this.GenerateExceptionResponse(e, requestBytes.Length > 1 ? requestBytes[1] : (byte)EFunctionType.READ_HOLDING_REGISTER);
             }
 
             return this.exceptionResponseBytes;
