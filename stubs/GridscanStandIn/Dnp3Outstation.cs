@@ -1,4 +1,4 @@
-// Stand-in for the 5000-series monitor, for running the Ethernet jobs here; no real device.
+// Stand-in for the 5000-series monitor, for trying the Modbus RTU and DNP3 Ethernet connections here; no real device.
 // Its DNP3 outstation port: a point table seeded for every point Series5000Dnp3Device uses.
 using System;
 using System.Collections.Generic;

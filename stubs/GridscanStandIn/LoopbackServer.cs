@@ -1,4 +1,4 @@
-// Stand-in for the 5000-series monitor, for running the Ethernet jobs here; no real device.
+// Stand-in for the 5000-series monitor, for trying the Modbus RTU and DNP3 Ethernet connections here; no real device.
 // Shared TCP listening for the stand-in's Modbus and DNP3 ports.
 using System;
 using System.Collections.Generic;

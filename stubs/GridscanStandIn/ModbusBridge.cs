@@ -1,4 +1,4 @@
-// Stand-in for the 5000-series monitor, for running the Ethernet jobs here; no real device.
+// Stand-in for the 5000-series monitor, for trying the Modbus RTU and DNP3 Ethernet connections here; no real device.
 // Its Modbus RTU port: every request frame is answered by the project's own VirtualGridscan5000.
 using System;
 using System.Net.Sockets;

@@ -1,4 +1,4 @@
-// Stand-in for the 5000-series monitor, for running the Ethernet jobs here; no real device.
+// Stand-in for the 5000-series monitor, for trying the Modbus RTU and DNP3 Ethernet connections here; no real device.
 // Starts the Modbus RTU port and the DNP3 outstation port on 127.0.0.1 and waits until killed.
 using System;
 using System.Threading;
